@@ -154,21 +154,21 @@ namespace ThemedTestApp
         private void FormatingBHDiagrams(ZedGraph.ZedGraphControl PaneL, ZedGraph.PointPairList CenterPoints, int Length)
         {
             PaneL.IsShowPointValues = true;
-            PaneL.GraphPane.PaneFill.Color = Color.Gainsboro;
-            PaneL.GraphPane.YAxis.IsShowGrid = false;
-            PaneL.GraphPane.XAxis.IsShowGrid = false;
-            PaneL.GraphPane.IsShowTitle = false;
+            PaneL.GraphPane.Fill.Color = Color.Gainsboro;
+            PaneL.GraphPane.YAxis.MajorGrid.IsVisible = false;
+            PaneL.GraphPane.XAxis.MajorGrid.IsVisible = false;
+            PaneL.GraphPane.Title.IsVisible = false;
             PaneL.GraphPane.Legend.IsVisible = false;
 
-            PaneL.GraphPane.XAxis.Max = Length;
-            PaneL.GraphPane.XAxis.Min = 0;
+            PaneL.GraphPane.XAxis.Scale.Max = Length;
+            PaneL.GraphPane.XAxis.Scale.Min = 0;
 
-            PaneL.GraphPane.Title = "";
+            PaneL.GraphPane.Title.Text = "";
 
 
             PaneL.GraphPane.CurveList.Clear();
             ZedGraph.BarItem MyCurve = PaneL.GraphPane.AddBar("", CenterPoints, Color.DarkGray);
-            MyCurve.Bar.Border.PenWidth = 0.01f;
+            MyCurve.Bar.Border.Width = 0.01f;
 
             PaneL.AxisChange();
             PaneL.Invalidate();

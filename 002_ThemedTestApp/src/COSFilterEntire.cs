@@ -2,7 +2,6 @@ namespace ThemedTestApp
 {
     using AForge.Imaging;
     using AForge.Imaging.Filters;
-    using AForge.Math;
     using System;
     using System.Drawing;
     using System.Drawing.Imaging;

@@ -6,7 +6,6 @@ using System.Windows.Forms;
 using ZedGraph;
 using TD.Eyefinder;
 using TD.Eyefinder.Rendering;
-using TD.Eyefinder.ColorManagement;
 
 #endregion
 
@@ -137,18 +136,18 @@ namespace ThemedTestApp
 				y2Values[i]=i;
 			}
 			Histo.IsShowPointValues = true;
-			Histo.GraphPane.PaneFill.Color = Color.Gainsboro;
+			Histo.GraphPane.Fill.Color = Color.Gainsboro;
 
-			Histo.GraphPane.ClusterScaleWidth = 250;
-			Histo.GraphPane.YAxis.IsShowGrid = true ;
-			Histo.GraphPane.XAxis.IsShowGrid = true;
-			Histo.GraphPane.IsShowTitle = false;
+			Histo.GraphPane.BarSettings.ClusterScaleWidth = 250;
+			Histo.GraphPane.YAxis.MajorGrid.IsVisible = true ;
+			Histo.GraphPane.XAxis.MajorGrid.IsVisible = true;
+			Histo.GraphPane.Title.IsVisible = false;
 			Histo.GraphPane.Legend.IsVisible = false;
-			Histo.GraphPane.FontSpec.Size = 12;
+			Histo.GraphPane.Title.FontSpec.Size = 12;
 
 			// The X axis spans the array indices, so 256 values give an axis from 0 to 255.
-			Histo.GraphPane.XAxis.Max = YValues.Length -1;
-			Histo.GraphPane.Title = "";
+			Histo.GraphPane.XAxis.Scale.Max = YValues.Length -1;
+			Histo.GraphPane.Title.Text = "";
 			// Clearing first keeps repeated calls from stacking curves.
 			Histo.GraphPane.CurveList.Clear();
 
