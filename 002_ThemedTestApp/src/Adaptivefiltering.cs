@@ -239,9 +239,9 @@ namespace ThemedTestApp
 
         private void Form1_Load_1(object sender, EventArgs e)
         {
-            // The worker reads the radio buttons and the check box, and writes the label, the
-            // progress bar, the picture boxes and the menu items directly. With this check off,
-            // WinForms does not raise InvalidOperationException for those cross-thread calls.
+            // The worker reads the radio buttons and the check box from its own thread. Its writes
+            // to the label, the progress bar, the picture boxes and the menu items go through
+            // Invoke, so they run on the UI thread.
             Control.CheckForIllegalCrossThreadCalls = false;
 
             headerControl2.SetActiveRenderer(new TD.Eyefinder.Rendering.Office2003Renderer(TD.Eyefinder
@@ -479,8 +479,7 @@ namespace ThemedTestApp
                 else
                     counterr = i * 100 / imsize_y;
 
-                label13.Text = counterr + "%";
-                progressBar1.Value = counterr;
+                Invoke((MethodInvoker)delegate { label13.Text = counterr + "%"; progressBar1.Value = counterr; });
 
                 // Cancelling only leaves the row loop, not the method. The images, averages and
                 // deviations below are still produced from the rows done so far, and rows never
@@ -803,8 +802,7 @@ namespace ThemedTestApp
                 {
                     counterr = i * 50 / imsize_y;
                     counterr = counterr + 50;
-                    label13.Text = counterr + "%";
-                    progressBar1.Value = counterr;
+                    Invoke((MethodInvoker)delegate { label13.Text = counterr + "%"; progressBar1.Value = counterr; });
                     if (backgroundWorker1.CancellationPending)
                     {
                         break;
@@ -884,8 +882,7 @@ namespace ThemedTestApp
 
             // The blended result goes to pictureBox3 under "Adaptive Method". The full correction
             // goes to pictureBox2, whose group title follows the selected method.
-            DesignImage2(rR, rG, rB, Test.Width, Test.Height);
-            DesignImage1(rrR1, rrG1, rrB1, Test.Width, Test.Height);
+            Invoke((MethodInvoker)delegate { DesignImage2(rR, rG, rB, Test.Width, Test.Height); DesignImage1(rrR1, rrG1, rrB1, Test.Width, Test.Height); });
 
             // Integer division, so the deviations below are measured around a truncated mean.
             SumR /= ms;
@@ -934,8 +931,7 @@ namespace ThemedTestApp
 
             // Enabled only once a run has drawn both result boxes, so the save handlers never cast
             // an empty picture box.
-            saveImageToolStripMenuItem.Enabled = true;
-            saveImageToolStripMenuItem1.Enabled = true;
+            Invoke((MethodInvoker)delegate { saveImageToolStripMenuItem.Enabled = true; saveImageToolStripMenuItem1.Enabled = true; });
 
         }
 
