@@ -1,0 +1,117 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Drawing.Imaging;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+
+// The windows share one display and Application.OpenForms, so the tests run one at a time.
+[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
+
+namespace ThemedTestApp.Tests
+{
+    /// <summary>
+    /// What the tests share: the private members of a window, answers to the dialogs it opens,
+    /// and made images.
+    /// </summary>
+    static class Ui
+    {
+        public static T Field<T>(object owner, string name)
+        {
+            return (T)owner.GetType().GetField(name, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance).GetValue(owner);
+        }
+
+        /// <summary>
+        /// Calls act with the next window that opens, from a timer running inside that window's
+        /// own modal loop.
+        /// </summary>
+        public static void Answer(Action<Form> act)
+        {
+            List<Form> known = Application.OpenForms.Cast<Form>().ToList();
+            Timer timer = new Timer { Interval = 100 };
+            timer.Tick += (s, e) =>
+            {
+                Form dialog = Application.OpenForms.Cast<Form>().FirstOrDefault(f => !known.Contains(f) && f.Visible);
+                if (dialog == null) return;
+                timer.Dispose();
+                act(dialog);
+            };
+            timer.Start();
+        }
+
+        /// <summary>
+        /// Types text into the next dialog's first editable box and presses its button.
+        /// </summary>
+        public static void AnswerWith(string text, string button)
+        {
+            Answer(dialog =>
+            {
+                Control box = All(dialog).First(c => c is TextBox || c.GetType() == typeof(ComboBox) && ((ComboBox)c).DropDownStyle == ComboBoxStyle.DropDown);
+                box.Text = text;
+                Press(dialog, button);
+            });
+        }
+
+        public static void Press(Form dialog, string button)
+        {
+            ((Button)All(dialog).First(c => c is Button && c.Text == button)).PerformClick();
+        }
+
+        public static IEnumerable<Control> All(Control parent)
+        {
+            return parent.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(All(c)));
+        }
+
+        public static Bitmap Made(int width, int height, Func<int, int, Color> pixel)
+        {
+            Bitmap image = new Bitmap(width, height, PixelFormat.Format24bppRgb);
+            for (int y = 0; y < height; y++)
+                for (int x = 0; x < width; x++)
+                    image.SetPixel(x, y, pixel(x, y));
+            return image;
+        }
+
+        /// <summary>
+        /// An 8bpp grey image holding values row by row.
+        /// </summary>
+        public static unsafe Bitmap Grey(int width, params byte[] values)
+        {
+            int height = values.Length / width;
+            Bitmap image = AForge.Imaging.Image.CreateGrayscaleImage(width, height);
+            BitmapData data = image.LockBits(new Rectangle(0, 0, width, height), ImageLockMode.WriteOnly, PixelFormat.Format8bppIndexed);
+            for (int i = 0; i < values.Length; i++)
+                ((byte*)data.Scan0)[(i / width) * data.Stride + i % width] = values[i];
+            image.UnlockBits(data);
+            return image;
+        }
+
+        /// <summary>
+        /// The bytes of an 8bpp image, row by row.
+        /// </summary>
+        public static unsafe byte[] Bytes(Bitmap image)
+        {
+            byte[] values = new byte[image.Width * image.Height];
+            BitmapData data = image.LockBits(new Rectangle(0, 0, image.Width, image.Height), ImageLockMode.ReadOnly, PixelFormat.Format8bppIndexed);
+            for (int i = 0; i < values.Length; i++)
+                values[i] = ((byte*)data.Scan0)[(i / image.Width) * data.Stride + i % image.Width];
+            image.UnlockBits(data);
+            return values;
+        }
+
+        public static string Folder()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+            Directory.CreateDirectory(folder);
+            return folder;
+        }
+
+        public static string Saved(Bitmap image)
+        {
+            string path = Path.Combine(Folder(), "made.png");
+            image.Save(path, ImageFormat.Png);
+            return path;
+        }
+    }
+}
