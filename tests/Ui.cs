@@ -42,14 +42,16 @@ namespace ThemedTestApp.Tests
         }
 
         /// <summary>
-        /// Types text into the next dialog's first editable box and presses its button.
+        /// Types text into the next dialog's first editable box and presses its button; then
+        /// answers the window that this opens with next, if given.
         /// </summary>
-        public static void AnswerWith(string text, string button)
+        public static void AnswerWith(string text, string button, Action<Form> next = null)
         {
             Answer(dialog =>
             {
                 Control box = All(dialog).First(c => c is TextBox || c.GetType() == typeof(ComboBox) && ((ComboBox)c).DropDownStyle == ComboBoxStyle.DropDown);
                 box.Text = text;
+                if (next != null) Answer(next);
                 Press(dialog, button);
             });
         }

@@ -1352,7 +1352,7 @@ namespace ThemedTestApp
                                 }
 
                                 else
-                                    if (j > b - f)
+                                    if (j >= b - f)
                                 {
                                     g = b - j;
                                     g = b + g - 1;
@@ -1363,7 +1363,7 @@ namespace ThemedTestApp
 
                             }
                             else
-                                if (i > a - f)
+                                if (i >= a - f)
                             {
                                 k = a - i;
                                 k = a + k;
@@ -1384,7 +1384,7 @@ namespace ThemedTestApp
                                     extB[k, g] = extB[i, j];
                                 }
                                 else
-                                    if (j > b - f)
+                                    if (j >= b - f)
                                 {
                                     g = b - j;
                                     g = b + g - 1;
@@ -1406,7 +1406,7 @@ namespace ThemedTestApp
                                 extB[k, g] = extB[i, j];
                             }
                             else
-                                if (j > b - f)
+                                if (j >= b - f)
                             {
                                 g = b - j;
                                 g = b + g - 1;
