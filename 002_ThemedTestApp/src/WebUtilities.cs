@@ -51,6 +51,8 @@ namespace ThemedTestApp
                     Stream stream = new WebClient().OpenRead(str);
                     Bitmap bitmap;
                     bitmap = new Bitmap(System.Drawing.Image.FromStream(stream));
+                    // Closing frees the connection for the next thumbnail.
+                    stream.Close();
                     // The c:/GTemp folder must already exist or Save throws.
                     bitmap.Save("c:/GTemp/GoogleResult_" + c);
                     GoogleResultsLowRess.Add("c:/GTemp/GoogleResult_" + c);

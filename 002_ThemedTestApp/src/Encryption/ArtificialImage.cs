@@ -94,7 +94,7 @@ namespace Encryption
 
 
             Bitmap newImage = new Bitmap(256, 256, PixelFormat.Format24bppRgb);
-            BitmapData bitmapData = newImage.LockBits(new Rectangle(0, 0, 256, 256), ImageLockMode.ReadOnly, PixelFormat.Format24bppRgb);
+            BitmapData bitmapData = newImage.LockBits(new Rectangle(0, 0, 256, 256), ImageLockMode.WriteOnly, PixelFormat.Format24bppRgb);
             int nOffset = bitmapData.Stride - bitmapData.Width * 3;
 
             // Map is stored as [channel, YY, XX], but it is read here with xi as the second index.

@@ -207,9 +207,8 @@ namespace Encryption
             // The output is always t x t, using the source height. Only the inner t x t of the
             // 258x258 FiltedImageTable is written here.
             Bitmap newImage = new Bitmap(t, t, PixelFormat.Format24bppRgb);
-            // The lock is ReadOnly but the pixels are written anyway. The pointer stays valid
-            // until UnlockBits.
-            bitmapData = newImage.LockBits(new Rectangle(0, 0, t, t), ImageLockMode.ReadOnly, PixelFormat.Format24bppRgb);
+            // Locked for writing, so the pixels written through the pointer are kept on UnlockBits.
+            bitmapData = newImage.LockBits(new Rectangle(0, 0, t, t), ImageLockMode.WriteOnly, PixelFormat.Format24bppRgb);
             nOffset = bitmapData.Stride - bitmapData.Width * 3;
 
             scan0 = (byte*)bitmapData.Scan0.ToPointer();
