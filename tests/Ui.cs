@@ -18,9 +18,33 @@ namespace ThemedTestApp.Tests
     /// </summary>
     static class Ui
     {
+        /// <summary>
+        /// The value of a field, or else of a property, of owner, public or not.
+        /// </summary>
         public static T Field<T>(object owner, string name)
         {
-            return (T)owner.GetType().GetField(name, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance).GetValue(owner);
+            BindingFlags any = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance;
+            FieldInfo field = owner.GetType().GetField(name, any);
+            return (T)(field != null ? field.GetValue(owner) : owner.GetType().GetProperty(name, any).GetValue(owner));
+        }
+
+        /// <summary>
+        /// Raises an event of a control through its own On... method, as a user's action would.
+        /// </summary>
+        public static void Raise(Control control, string method, EventArgs e)
+        {
+            control.GetType().GetMethod(method, BindingFlags.NonPublic | BindingFlags.Instance, null, new[] { e.GetType() }, null).Invoke(control, new object[] { e });
+        }
+
+        /// <summary>
+        /// Lets the windows run until done() holds, or fails after a minute.
+        /// </summary>
+        public static void Until(Func<bool> done)
+        {
+            DateTime end = DateTime.Now.AddMinutes(1);
+            while (!done() && DateTime.Now < end)
+                Application.DoEvents();
+            Xunit.Assert.True(done());
         }
 
         /// <summary>

@@ -59,10 +59,7 @@ namespace ThemedTestApp.Tests
         static void Wait(Adaptivefiltering form)
         {
             BackgroundWorker worker = Ui.Field<BackgroundWorker>(form, "backgroundWorker1");
-            DateTime end = DateTime.Now.AddSeconds(60);
-            while ((worker.IsBusy || Ui.Field<Panel>(form, "panel1").Visible) && DateTime.Now < end)
-                Application.DoEvents();
-            Assert.False(worker.IsBusy);
+            Ui.Until(() => !worker.IsBusy && !Ui.Field<Panel>(form, "panel1").Visible);
         }
 
         static double Mean(Bitmap image, Func<Color, int> channel)

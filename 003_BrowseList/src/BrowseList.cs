@@ -992,12 +992,12 @@ namespace BrowseList
 
         private void PictureDelete_Click(object sender, EventArgs e)
         {
-            // Each Remove drops the first selected item and shrinks SelectedItems, so the loop
-            // ends once the selection is empty. ItemRemoved fires once per removed item. With
+            // The selection is copied first, because removing an item may clear the rest of the
+            // selection (Mono's ListBox does). ItemRemoved fires once per removed item. With
             // nothing selected, nothing happens.
-            while (ListBox1.SelectedItems.Count > 0)
+            foreach (object selected in new System.Collections.ArrayList(ListBox1.SelectedItems))
             {
-                ListBox1.Items.Remove(ListBox1.SelectedItem);
+                ListBox1.Items.Remove(selected);
                 if (ItemRemovedEvent is object)
                 {
                     // Passes the click's EventArgs through. Subscribers learn only that an item
