@@ -735,4 +735,19 @@ public class classTransparentCLabel:Label
         // visible while it takes mouse input.
         this.SetStyle(ControlStyles.Opaque,true);
     }
+
+    // Under Mono the label's own window hides the pictures behind it instead of letting them show
+    // through, so it draws them itself, from the back (last control) to the front (first).
+    protected override void OnPaint(PaintEventArgs e)
+    {
+        for (int i = (Parent == null) ? -1 : Parent.Controls.Count - 1; i >= 0; i--)
+        {
+            PictureBox pic = Parent.Controls[i] as PictureBox;
+            if (pic != null && pic.Visible && pic.Image != null)
+            {
+                e.Graphics.DrawImage(pic.Image, pic.Bounds);
+            }
+        }
+        base.OnPaint(e);
+    }
 }
