@@ -85,6 +85,13 @@ namespace ThemedTestApp.Tests
                 Assert.Same(images[2], Front(tray).picBox.Image);
                 Assert.True(tray.udrPicBoxTrayElements.All(e => e.picBox.Height <= Front(tray).picBox.Height));
                 Assert.True(tray.udrPicBoxTrayElements.Any(e => e.picBox.Height < Front(tray).picBox.Height));
+                // The label over the tray draws the pictures beneath it, the front one on top.
+                using (Bitmap shown = new Bitmap(400, 300))
+                {
+                    tray.lblTransparentLabel.DrawToBitmap(shown, new Rectangle(0, 0, 400, 300));
+                    Rectangle front = Front(tray).picBox.Bounds;
+                    Assert.Equal(Color.Blue.ToArgb(), shown.GetPixel(front.X + front.Width / 2, front.Y + front.Height / 2).ToArgb());
+                }
 
                 Point over = Only(tray, 0);
                 Ui.Raise(tray.lblTransparentLabel, "OnMouseMove", new MouseEventArgs(MouseButtons.None, 0, over.X, over.Y, 0));
