@@ -140,17 +140,20 @@ namespace ThemedTestApp.Tests
         [Fact]
         public void DiagramPlotsTheValuesAsOneCurve()
         {
-            double[] values = { 3, 1, 4, 1, 5 };
-            using (PR_Diagram diagram = new PR_Diagram(values))
+            Ui.Run(() =>
             {
-                diagram.Show();
-                ZedGraphControl graph = Ui.Field<ZedGraphControl>(diagram, "Histo");
-                Assert.Single(graph.GraphPane.CurveList);
-                IPointList points = graph.GraphPane.CurveList[0].Points;
-                Assert.Equal(values, Enumerable.Range(0, points.Count).Select(i => points[i].Y));
-                Assert.Equal(new double[] { 0, 1, 2, 3, 4 }, Enumerable.Range(0, points.Count).Select(i => points[i].X));
-                Assert.Equal(4, graph.GraphPane.XAxis.Scale.Max);
-            }
+                double[] values = { 3, 1, 4, 1, 5 };
+                using (PR_Diagram diagram = new PR_Diagram(values))
+                {
+                    diagram.Show();
+                    ZedGraphControl graph = Ui.Field<ZedGraphControl>(diagram, "Histo");
+                    Assert.Single(graph.GraphPane.CurveList);
+                    IPointList points = graph.GraphPane.CurveList[0].Points;
+                    Assert.Equal(values, Enumerable.Range(0, points.Count).Select(i => points[i].Y));
+                    Assert.Equal(new double[] { 0, 1, 2, 3, 4 }, Enumerable.Range(0, points.Count).Select(i => points[i].X));
+                    Assert.Equal(4, graph.GraphPane.XAxis.Scale.Max);
+                }
+            });
         }
     }
 }

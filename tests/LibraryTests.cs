@@ -64,89 +64,95 @@ namespace ThemedTestApp.Tests
         [Fact]
         public void PictureTrayTurnsTheChosenPictureToTheFrontAndPopsItUp()
         {
-            Bitmap[] images = { Ui.Made(40, 30, (x, y) => Color.Red), Ui.Made(40, 30, (x, y) => Color.Green), Ui.Made(40, 30, (x, y) => Color.Blue) };
-            // The pointer waits in a corner, away from the tray, so no real mouse-over chooses.
-            Cursor.Position = new Point(Screen.PrimaryScreen.Bounds.Right - 1, Screen.PrimaryScreen.Bounds.Bottom - 1);
-            using (Form form = new Form { ClientSize = new Size(400, 300) })
+            Ui.Run(() =>
             {
-                PicTray tray = new PicTray();
-                tray.picBackground.Size = new Size(400, 300);
-                form.Controls.Add(tray.picBackground);
-                form.Show();
-                tray.setTurningPeriod(1);
-                foreach (Bitmap image in images)
+                Bitmap[] images = { Ui.Made(40, 30, (x, y) => Color.Red), Ui.Made(40, 30, (x, y) => Color.Green), Ui.Made(40, 30, (x, y) => Color.Blue) };
+                // The pointer waits in a corner, away from the tray, so no real mouse-over chooses.
+                Cursor.Position = new Point(Screen.PrimaryScreen.Bounds.Right - 1, Screen.PrimaryScreen.Bounds.Bottom - 1);
+                using (Form form = new Form { ClientSize = new Size(400, 300) })
                 {
-                    PictureBox box = new PictureBox { Image = image };
-                    tray.addPicBox(ref box);
+                    PicTray tray = new PicTray();
+                    tray.picBackground.Size = new Size(400, 300);
+                    form.Controls.Add(tray.picBackground);
+                    form.Show();
+                    tray.setTurningPeriod(1);
+                    foreach (Bitmap image in images)
+                    {
+                        PictureBox box = new PictureBox { Image = image };
+                        tray.addPicBox(ref box);
+                    }
+                    // The last picture added is chosen and turned to the front, where it is largest.
+                    Turned(tray);
+                    Assert.Equal(3, tray.udrPicBoxTrayElements.Length);
+                    Assert.Same(images[2], Front(tray).picBox.Image);
+                    Assert.True(tray.udrPicBoxTrayElements.All(e => e.picBox.Height <= Front(tray).picBox.Height));
+                    Assert.True(tray.udrPicBoxTrayElements.Any(e => e.picBox.Height < Front(tray).picBox.Height));
+                    // The label over the tray draws the pictures beneath it, the front one on top.
+                    using (Bitmap shown = new Bitmap(400, 300))
+                    {
+                        tray.lblTransparentLabel.DrawToBitmap(shown, new Rectangle(0, 0, 400, 300));
+                        Rectangle front = Front(tray).picBox.Bounds;
+                        Assert.Equal(Color.Blue.ToArgb(), shown.GetPixel(front.X + front.Width / 2, front.Y + front.Height / 2).ToArgb());
+                    }
+
+                    Point over = Only(tray, 0);
+                    Ui.Raise(tray.lblTransparentLabel, "OnMouseMove", new MouseEventArgs(MouseButtons.None, 0, over.X, over.Y, 0));
+                    Assert.Equal(0, tray.intSelected);
+                    Turned(tray);
+                    Assert.Same(images[0], Front(tray).picBox.Image);
+
+                    tray.bolPopUpClickedPic = true;
+                    Point click = Only(tray, 1);
+                    Ui.Raise(tray.lblTransparentLabel, "OnMouseClick", new MouseEventArgs(MouseButtons.Left, 1, click.X, click.Y, 0));
+                    Form viewer = Application.OpenForms.Cast<Form>().Single(f => f != form);
+                    Assert.Same(images[1], viewer.Controls.OfType<PictureBox>().Single().Image);
+                    viewer.Close();
+                    Turned(tray);
+                    Assert.Same(images[1], Front(tray).picBox.Image);
+
+                    tray.deletePicture();
+                    Assert.Equal(new[] { images[0], images[2] }, tray.udrPicBoxTrayElements.Select(e => e.picBox.Image));
+
+                    int before = Front(tray).picBox.Height;
+                    tray.picBackground.Size = new Size(800, 600);
+                    Assert.True(Front(tray).picBox.Height > before);
                 }
-                // The last picture added is chosen and turned to the front, where it is largest.
-                Turned(tray);
-                Assert.Equal(3, tray.udrPicBoxTrayElements.Length);
-                Assert.Same(images[2], Front(tray).picBox.Image);
-                Assert.True(tray.udrPicBoxTrayElements.All(e => e.picBox.Height <= Front(tray).picBox.Height));
-                Assert.True(tray.udrPicBoxTrayElements.Any(e => e.picBox.Height < Front(tray).picBox.Height));
-                // The label over the tray draws the pictures beneath it, the front one on top.
-                using (Bitmap shown = new Bitmap(400, 300))
-                {
-                    tray.lblTransparentLabel.DrawToBitmap(shown, new Rectangle(0, 0, 400, 300));
-                    Rectangle front = Front(tray).picBox.Bounds;
-                    Assert.Equal(Color.Blue.ToArgb(), shown.GetPixel(front.X + front.Width / 2, front.Y + front.Height / 2).ToArgb());
-                }
-
-                Point over = Only(tray, 0);
-                Ui.Raise(tray.lblTransparentLabel, "OnMouseMove", new MouseEventArgs(MouseButtons.None, 0, over.X, over.Y, 0));
-                Assert.Equal(0, tray.intSelected);
-                Turned(tray);
-                Assert.Same(images[0], Front(tray).picBox.Image);
-
-                tray.bolPopUpClickedPic = true;
-                Point click = Only(tray, 1);
-                Ui.Raise(tray.lblTransparentLabel, "OnMouseClick", new MouseEventArgs(MouseButtons.Left, 1, click.X, click.Y, 0));
-                Form viewer = Application.OpenForms.Cast<Form>().Single(f => f != form);
-                Assert.Same(images[1], viewer.Controls.OfType<PictureBox>().Single().Image);
-                viewer.Close();
-                Turned(tray);
-                Assert.Same(images[1], Front(tray).picBox.Image);
-
-                tray.deletePicture();
-                Assert.Equal(new[] { images[0], images[2] }, tray.udrPicBoxTrayElements.Select(e => e.picBox.Image));
-
-                int before = Front(tray).picBox.Height;
-                tray.picBackground.Size = new Size(800, 600);
-                Assert.True(Front(tray).picBox.Height > before);
-            }
+            });
         }
 
         [Fact]
         public void ViewerShowsTheImageAndScrollsNearAnEdge()
         {
-            Bitmap image = Ui.Made(600, 400, (x, y) => Color.FromArgb(x % 256, y % 256, 0));
-            classPicBoxViewer.classPicBoxViewer viewer = new classPicBoxViewer.classPicBoxViewer(image, "View");
-            Form window = viewer.thisForm;
-            try
+            Ui.Run(() =>
             {
-                Assert.Same(image, viewer.picTerritoryMap.Image);
-                Assert.Equal(new Size(600, 400), viewer.picTerritoryMap.Size);
-                window.Size = new Size(300, 300);
-                int left = viewer.picTerritoryMap.Left;
-                int top = viewer.picTerritoryMap.Top;
+                Bitmap image = Ui.Made(600, 400, (x, y) => Color.FromArgb(x % 256, y % 256, 0));
+                classPicBoxViewer.classPicBoxViewer viewer = new classPicBoxViewer.classPicBoxViewer(image, "View");
+                Form window = viewer.thisForm;
+                try
+                {
+                    Assert.Same(image, viewer.picTerritoryMap.Image);
+                    Assert.Equal(new Size(600, 400), viewer.picTerritoryMap.Size);
+                    window.Size = new Size(300, 300);
+                    int left = viewer.picTerritoryMap.Left;
+                    int top = viewer.picTerritoryMap.Top;
 
-                // The mouse near the right edge moves the picture left in steps of 5.
-                Cursor.Position = new Point(window.Left + window.Width - 20, window.Top + 150);
-                Ui.Raise(viewer.picTerritoryMap, "OnMouseMove", new MouseEventArgs(MouseButtons.None, 0, 0, 0, 0));
-                Ui.Until(() => !viewer.tmrMoveMap.Enabled);
-                Assert.True(viewer.picTerritoryMap.Left < left);
-                Assert.Equal(0, (left - viewer.picTerritoryMap.Left) % 5);
-                Assert.Equal(top, viewer.picTerritoryMap.Top);
+                    // The mouse near the right edge moves the picture left in steps of 5.
+                    Cursor.Position = new Point(window.Left + window.Width - 20, window.Top + 150);
+                    Ui.Raise(viewer.picTerritoryMap, "OnMouseMove", new MouseEventArgs(MouseButtons.None, 0, 0, 0, 0));
+                    Ui.Until(() => !viewer.tmrMoveMap.Enabled);
+                    Assert.True(viewer.picTerritoryMap.Left < left);
+                    Assert.Equal(0, (left - viewer.picTerritoryMap.Left) % 5);
+                    Assert.Equal(top, viewer.picTerritoryMap.Top);
 
-                viewer.resizeToFitImage();
-                Assert.Equal(new Size(600, 435), window.Size);
-                Assert.Equal(Point.Empty, viewer.picTerritoryMap.Location);
-            }
-            finally
-            {
-                window.Close();
-            }
+                    viewer.resizeToFitImage();
+                    Assert.Equal(new Size(600, 435), window.Size);
+                    Assert.Equal(Point.Empty, viewer.picTerritoryMap.Location);
+                }
+                finally
+                {
+                    window.Close();
+                }
+            });
         }
 
         static PathList Shown(Form form, PathList.BrowseTypes type)
@@ -165,124 +171,133 @@ namespace ThemedTestApp.Tests
         [Fact]
         public void PathListAddsAFileOrFolderOnceAndDroppedFiles()
         {
-            using (Form form = new Form())
+            Ui.Run(() =>
             {
-                PathList list = Shown(form, PathList.BrowseTypes.File);
-                object sender = null;
-                int added = 0;
-                list.ItemAdded += (s, e) => { sender = s; added++; };
+                using (Form form = new Form())
+                {
+                    PathList list = Shown(form, PathList.BrowseTypes.File);
+                    object sender = null;
+                    int added = 0;
+                    list.ItemAdded += (s, e) => { sender = s; added++; };
 
-                string file = Ui.Saved(Shape());
-                Ui.AnswerWith(file, "Open");
-                Click(list, "PictureAdd");
-                Ui.AnswerWith(file, "Open");
-                Click(list, "PictureAdd");
-                Assert.Equal(new object[] { file }, list.Items.Cast<object>());
-                Assert.Equal(1, added);
-                Assert.Same(list, sender);
+                    string file = Ui.Saved(Shape());
+                    Ui.AnswerWith(file, "Open");
+                    Click(list, "PictureAdd");
+                    Ui.AnswerWith(file, "Open");
+                    Click(list, "PictureAdd");
+                    Assert.Equal(new object[] { file }, list.Items.Cast<object>());
+                    Assert.Equal(1, added);
+                    Assert.Same(list, sender);
 
-                string folder = Ui.Folder();
-                list.BrowseType = PathList.BrowseTypes.Folder;
-                list.InitialDirectoy = folder;
-                Ui.Answer(dialog => Ui.Press(dialog, "OK"));
-                Click(list, "PictureAdd");
-                Assert.Equal(folder, list.Items[1]);
+                    string folder = Ui.Folder();
+                    list.BrowseType = PathList.BrowseTypes.Folder;
+                    list.InitialDirectoy = folder;
+                    Ui.Answer(dialog => Ui.Press(dialog, "OK"));
+                    Click(list, "PictureAdd");
+                    Assert.Equal(folder, list.Items[1]);
 
-                ListBox box = Ui.Field<ListBox>(list, "ListBox1");
-                DragEventArgs files = new DragEventArgs(new DataObject(DataFormats.FileDrop, new[] { "/data/a.png", file }), 0, 0, 0, DragDropEffects.All, DragDropEffects.None);
-                Ui.Raise(box, "OnDragEnter", files);
-                Assert.Equal(DragDropEffects.All, files.Effect);
-                DragEventArgs text = new DragEventArgs(new DataObject(DataFormats.Text, "a"), 0, 0, 0, DragDropEffects.All, DragDropEffects.All);
-                Ui.Raise(box, "OnDragEnter", text);
-                Assert.Equal(DragDropEffects.None, text.Effect);
-                Ui.Raise(box, "OnDragDrop", files);
-                Assert.Equal(new object[] { file, folder, "/data/a.png" }, list.Items.Cast<object>());
-                Assert.Equal(3, added);
-            }
+                    ListBox box = Ui.Field<ListBox>(list, "ListBox1");
+                    DragEventArgs files = new DragEventArgs(new DataObject(DataFormats.FileDrop, new[] { "/data/a.png", file }), 0, 0, 0, DragDropEffects.All, DragDropEffects.None);
+                    Ui.Raise(box, "OnDragEnter", files);
+                    Assert.Equal(DragDropEffects.All, files.Effect);
+                    DragEventArgs text = new DragEventArgs(new DataObject(DataFormats.Text, "a"), 0, 0, 0, DragDropEffects.All, DragDropEffects.All);
+                    Ui.Raise(box, "OnDragEnter", text);
+                    Assert.Equal(DragDropEffects.None, text.Effect);
+                    Ui.Raise(box, "OnDragDrop", files);
+                    Assert.Equal(new object[] { file, folder, "/data/a.png" }, list.Items.Cast<object>());
+                    Assert.Equal(3, added);
+                }
+            });
         }
 
         [Fact]
         public void PathListDeletesTheSelectedItemsAndEditsAPath()
         {
-            using (Form form = new Form())
+            Ui.Run(() =>
             {
-                PathList list = Shown(form, PathList.BrowseTypes.File);
-                string first = Ui.Saved(Shape());
-                string second = Ui.Saved(Shape());
-                list.Items.AddRange(new object[] { "one", first, "three" });
-                int removed = 0, changed = 0;
-                list.ItemRemoved += (s, e) => removed++;
-                list.ItemChanged += (s, e) => { Assert.Same(list, s); changed++; };
+                using (Form form = new Form())
+                {
+                    PathList list = Shown(form, PathList.BrowseTypes.File);
+                    string first = Ui.Saved(Shape());
+                    string second = Ui.Saved(Shape());
+                    list.Items.AddRange(new object[] { "one", first, "three" });
+                    int removed = 0, changed = 0;
+                    list.ItemRemoved += (s, e) => removed++;
+                    list.ItemChanged += (s, e) => { Assert.Same(list, s); changed++; };
 
-                ListBox box = Ui.Field<ListBox>(list, "ListBox1");
-                box.SetSelected(0, true);
-                box.SetSelected(2, true);
-                Click(list, "PictureDelete");
-                Assert.Equal(new object[] { first }, list.Items.Cast<object>());
-                Assert.Equal(2, removed);
+                    ListBox box = Ui.Field<ListBox>(list, "ListBox1");
+                    box.SetSelected(0, true);
+                    box.SetSelected(2, true);
+                    Click(list, "PictureDelete");
+                    Assert.Equal(new object[] { first }, list.Items.Cast<object>());
+                    Assert.Equal(2, removed);
 
-                // With VerifySource on, only an existing file replaces the path.
-                list.SelectedIndex = 0;
-                Ui.AnswerWith(second, "OK");
-                Click(list, "PictureEdit");
-                Assert.Equal(second, list.Items[0]);
-                string caption = null;
-                Ui.AnswerWith("/no/such/file.txt", "OK", message => { caption = message.Text; Ui.Press(message, "OK"); });
-                Click(list, "PictureEdit");
-                Assert.Equal("File Does Not Exist", caption);
-                Assert.Equal(second, list.Items[0]);
-                Assert.Equal(1, changed);
+                    // With VerifySource on, only an existing file replaces the path.
+                    list.SelectedIndex = 0;
+                    Ui.AnswerWith(second, "OK");
+                    Click(list, "PictureEdit");
+                    Assert.Equal(second, list.Items[0]);
+                    string caption = null;
+                    Ui.AnswerWith("/no/such/file.txt", "OK", message => { caption = message.Text; Ui.Press(message, "OK"); });
+                    Click(list, "PictureEdit");
+                    Assert.Equal("File Does Not Exist", caption);
+                    Assert.Equal(second, list.Items[0]);
+                    Assert.Equal(1, changed);
 
-                list.VerifySource = false;
-                Ui.AnswerWith(@"C:\Data\a.txt", "OK");
-                Click(list, "PictureEdit");
-                Assert.Equal(@"C:\Data\a.txt", list.Items[0]);
-                Assert.Equal(2, changed);
-                list.SelectedIndex = 0;
-                Assert.Equal("a.txt", list.FileName);
-                list.BrowseType = PathList.BrowseTypes.Folder;
-                Assert.Equal("", list.FileName);
-            }
+                    list.VerifySource = false;
+                    Ui.AnswerWith(@"C:\Data\a.txt", "OK");
+                    Click(list, "PictureEdit");
+                    Assert.Equal(@"C:\Data\a.txt", list.Items[0]);
+                    Assert.Equal(2, changed);
+                    list.SelectedIndex = 0;
+                    Assert.Equal("a.txt", list.FileName);
+                    list.BrowseType = PathList.BrowseTypes.Folder;
+                    Assert.Equal("", list.FileName);
+                }
+            });
         }
 
         [Fact]
         public void PathListLaysItsCaptionOutAndPassesItsEventsOn()
         {
-            using (Form form = new Form())
+            Ui.Run(() =>
             {
-                PathList list = Shown(form, PathList.BrowseTypes.File);
-                list.Caption = "Images";
-                Label top = Ui.Field<Label>(list, "LabelTop");
-                Label left = Ui.Field<Label>(list, "LabelLeft");
-                Panel topPanel = Ui.Field<Panel>(list, "PanelTop");
-                Panel indent = Ui.Field<Panel>(list, "PanelIndent");
+                using (Form form = new Form())
+                {
+                    PathList list = Shown(form, PathList.BrowseTypes.File);
+                    list.Caption = "Images";
+                    Label top = Ui.Field<Label>(list, "LabelTop");
+                    Label left = Ui.Field<Label>(list, "LabelLeft");
+                    Panel topPanel = Ui.Field<Panel>(list, "PanelTop");
+                    Panel indent = Ui.Field<Panel>(list, "PanelIndent");
 
-                list.CaptionStyle = PathList.CaptionStyles.Left;
-                Assert.True(left.Visible && !top.Visible);
-                Assert.Equal(0, topPanel.Height);
-                Assert.Equal(left.Width + 2, indent.Width);
+                    list.CaptionStyle = PathList.CaptionStyles.Left;
+                    Assert.True(left.Visible && !top.Visible);
+                    Assert.Equal(0, topPanel.Height);
+                    Assert.Equal(left.Width + 2, indent.Width);
 
-                list.OutDent = 30;
-                list.CaptionStyle = PathList.CaptionStyles.OutDent;
-                Assert.True(top.Visible && !left.Visible);
-                Assert.Equal(top.Height, topPanel.Height);
-                Assert.Equal(30, indent.Width);
+                    list.OutDent = 30;
+                    list.CaptionStyle = PathList.CaptionStyles.OutDent;
+                    Assert.True(top.Visible && !left.Visible);
+                    Assert.Equal(top.Height, topPanel.Height);
+                    Assert.Equal(30, indent.Width);
 
-                list.CaptionStyle = PathList.CaptionStyles.Top;
-                Assert.Equal(0, indent.Width);
-                Assert.Equal(top.Height, topPanel.Height);
+                    list.CaptionStyle = PathList.CaptionStyles.Top;
+                    Assert.Equal(0, indent.Width);
+                    Assert.Equal(top.Height, topPanel.Height);
 
-                list.Items.Add("one");
-                object clicked = null, index = null, value = null;
-                list.Click += (s, e) => clicked = s;
-                list.SelectedIndexChanged += (s, e) => index = s;
-                list.SelectedValueChanged += (s, e) => value = s;
-                Ui.Raise(Ui.Field<ListBox>(list, "ListBox1"), "OnClick", EventArgs.Empty);
-                list.SelectedIndex = 0;
-                Assert.Same(list, clicked);
-                Assert.Same(list, index);
-                Assert.Same(list, value);
-            }
+                    list.Items.Add("one");
+                    object clicked = null, index = null, value = null;
+                    list.Click += (s, e) => clicked = s;
+                    list.SelectedIndexChanged += (s, e) => index = s;
+                    list.SelectedValueChanged += (s, e) => value = s;
+                    Ui.Raise(Ui.Field<ListBox>(list, "ListBox1"), "OnClick", EventArgs.Empty);
+                    list.SelectedIndex = 0;
+                    Assert.Same(list, clicked);
+                    Assert.Same(list, index);
+                    Assert.Same(list, value);
+                }
+            });
         }
     }
 }

@@ -1,10 +1,13 @@
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Drawing.Imaging;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Runtime.ExceptionServices;
+using System.Threading;
 using System.Windows.Forms;
 
 // The windows share one display and Application.OpenForms, so the tests run one at a time.
@@ -18,6 +21,35 @@ namespace ThemedTestApp.Tests
     /// </summary>
     static class Ui
     {
+        static readonly BlockingCollection<Action> Work = new BlockingCollection<Action>();
+
+        static Ui()
+        {
+            Thread thread = new Thread(() => { foreach (Action test in Work.GetConsumingEnumerable()) test(); }) { IsBackground = true };
+            thread.SetApartmentState(ApartmentState.STA);
+            thread.Start();
+        }
+
+        /// <summary>
+        /// Runs a test that opens windows on the one thread that holds them all: Mono's windows
+        /// can stall when they are made on several threads.
+        /// </summary>
+        public static void Run(Action test)
+        {
+            ExceptionDispatchInfo failure = null;
+            using (ManualResetEventSlim done = new ManualResetEventSlim())
+            {
+                Work.Add(() =>
+                {
+                    try { test(); }
+                    catch (Exception e) { failure = ExceptionDispatchInfo.Capture(e); }
+                    finally { done.Set(); }
+                });
+                done.Wait();
+            }
+            if (failure != null) failure.Throw();
+        }
+
         /// <summary>
         /// The value of a field, or else of a property, of owner, public or not.
         /// </summary>
@@ -54,7 +86,7 @@ namespace ThemedTestApp.Tests
         public static void Answer(Action<Form> act)
         {
             List<Form> known = Application.OpenForms.Cast<Form>().ToList();
-            Timer timer = new Timer { Interval = 100 };
+            System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer { Interval = 100 };
             timer.Tick += (s, e) =>
             {
                 Form dialog = Application.OpenForms.Cast<Form>().FirstOrDefault(f => !known.Contains(f) && f.Visible);
