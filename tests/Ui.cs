@@ -87,14 +87,42 @@ namespace ThemedTestApp.Tests
         {
             List<Form> known = Application.OpenForms.Cast<Form>().ToList();
             System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer { Interval = 100 };
+            int idle = 0;
             timer.Tick += (s, e) =>
             {
                 Form dialog = Application.OpenForms.Cast<Form>().FirstOrDefault(f => !known.Contains(f) && f.Visible);
-                if (dialog == null) return;
+                // The dialog is answered once it has been seen idle on three ticks in a row.
+                idle = (dialog == null || Busy(dialog)) ? 0 : idle + 1;
+                if (idle < 3) return;
                 timer.Dispose();
                 act(dialog);
             };
             timer.Start();
+        }
+
+        /// <summary>
+        /// Whether Mono's file dialog is still busy on its own threads, reading its folder or
+        /// drawing thumbnails of the images in it: a button pressed before they are done can
+        /// deadlock the dialog.
+        /// </summary>
+        static bool Busy(Form dialog)
+        {
+            foreach (Control view in All(dialog).Where(c => c.GetType().Name == "MWFFileView"))
+            {
+                Thread reader = Private(Private(view, "vfs"), "worker") as Thread;
+                if (reader != null && reader.IsAlive) return true;
+                object thumbnails = Private(Private(view, "thumbCreator"), "lockobject");
+                if (thumbnails == null) continue;
+                if (!Monitor.TryEnter(thumbnails)) return true;
+                Monitor.Exit(thumbnails);
+            }
+            return false;
+        }
+
+        static object Private(object owner, string name)
+        {
+            FieldInfo field = owner == null ? null : owner.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance);
+            return field == null ? null : field.GetValue(owner);
         }
 
         /// <summary>
