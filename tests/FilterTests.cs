@@ -82,13 +82,23 @@ namespace ThemedTestApp.Tests
             Assert.Equal(0xC1, new CLMFC(3, 2).Apply(image).GetPixel(1, 1).R);
             // The largest minimum of a pair: the second largest value.
             Assert.Equal(0x81, new COSFilterEntire(3, 2).Apply(image).GetPixel(1, 1).G);
-            // The cross takes left, centre, right, top and the centre again, so only 0x10 is shared.
-            Assert.Equal(0x10, new CLMFCROSS(3, 2).Apply(image).GetPixel(1, 1).B);
+            // The cross takes left, centre, right, up and down once each: white left and below meet.
+            Bitmap cross = Ui.Made(3, 3, (x, y) => (x == 0 && y == 1) || (x == 1 && y == 2) ? Color.White : Color.Black);
+            Assert.Equal(255, new CLMFCROSS(3, 2).Apply(cross).GetPixel(1, 1).B);
 
             // Grey input is widened to 24bpp first.
             Bitmap fromGrey = new CLMFC(3, 2).Apply(Ui.Grey(3, Bits));
             Assert.Equal(PixelFormat.Format24bppRgb, fromGrey.PixelFormat);
             Assert.Equal(Color.FromArgb(0xC1, 0xC1, 0xC1), fromGrey.GetPixel(1, 1));
+
+            // A border pixel combines only its own window, not what the pixel before it left behind.
+            Bitmap pair = Ui.Made(8, 8, (x, y) => y == 5 && (x == 5 || x == 6) ? Color.White : Color.Black);
+            foreach (Bitmap result in new[] { new CLMFC(3, 2).Apply(pair), new COSFilterEntire(3, 2).Apply(pair) })
+            {
+                Assert.Equal(255, result.GetPixel(6, 4).R);
+                Assert.Equal(0, result.GetPixel(7, 4).R);
+                Assert.Equal(0, result.GetPixel(0, 5).R);
+            }
         }
 
         [Fact]

@@ -101,6 +101,10 @@ namespace ThemedTestApp
                         DestPixelR = 0;
                         DestPixelG = 0;
                         DestPixelB = 0;
+                        // Cells outside the image leave their slots at 0, not at the previous pixel's values.
+                        System.Array.Clear(red, 0, red.Length);
+                        System.Array.Clear(green, 0, green.Length);
+                        System.Array.Clear(blue, 0, blue.Length);
 
                         // Outer grid loop over rows. x holds the row offset and is still used by
                         // the column loop below.

@@ -102,6 +102,10 @@ namespace ThemedTestApp
 
                         // create counter of each processed pixel for each iteration
                         int Counter = 0;
+                        // Cells outside the image leave their slots at 0, not at the previous pixel's values.
+                        System.Array.Clear(SourceByte, 0, SourceByte.Length);
+                        System.Array.Clear(SourceByte_Red, 0, SourceByte_Red.Length);
+                        System.Array.Clear(SourceByte_Green, 0, SourceByte_Green.Length);
 
                         // horizontal line of the cross
                         j = 1;
@@ -143,12 +147,12 @@ namespace ThemedTestApp
                             // vertical line of the cross
                             j = 0;
                             // The vertical arm walks the same offsets in rows while keeping one
-                            // fixed column offset.
+                            // fixed column offset, and skips the cell the horizontal arm took (j = 1).
                             while (j < Power)
                             {
                                 // resolve only with use of sparse char matrix points < Power
                                 y = j - halfPower;
-                                if (row + y >= 0) // check how many rows exists
+                                if (row + y >= 0 && j != 1) // check how many rows exists
                                 {
                                     if (row + y >= height)
                                         break;

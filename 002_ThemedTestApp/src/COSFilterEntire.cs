@@ -79,6 +79,10 @@ namespace ThemedTestApp
                     MinValueR = 0;
                     MinValueG = 0;
                     MinValueB = 0;
+                    // Cells outside the image leave their slots at 0, not at the previous pixel's values.
+                    Array.Clear(arrayR, 0, arrayR.Length);
+                    Array.Clear(arrayG, 0, arrayG.Length);
+                    Array.Clear(arrayB, 0, arrayB.Length);
 
                     #region Power = 3x3
                     // Gathers the in-image neighbours in row-major order, as in the AND filter.

@@ -47,7 +47,7 @@ namespace ThemedTestApp
                     // ADD URL to the GLOBAL list
                     links.Add(str);
 
-                    c = StartFrom + c + 1;
+                    c = StartFrom + links.Count;
                     Stream stream = new WebClient().OpenRead(str);
                     Bitmap bitmap;
                     bitmap = new Bitmap(System.Drawing.Image.FromStream(stream));

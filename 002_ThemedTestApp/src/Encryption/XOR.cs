@@ -15,7 +15,7 @@ namespace Encryption
             // Locking as Format24bppRgb gives 3 bytes per pixel in B, G, R order whatever the
             // source format is. The ImageTable store below holds only 256x256, so a width or
             // height over 256 throws IndexOutOfRangeException.
-            BitmapData bitmapData = bmpimg.LockBits(new Rectangle(0, 0, bmpimg.Width, bmpimg.Height), ImageLockMode.ReadWrite, PixelFormat.Format24bppRgb);
+            BitmapData bitmapData = bmpimg.LockBits(new Rectangle(0, 0, bmpimg.Width, bmpimg.Height), ImageLockMode.ReadOnly, PixelFormat.Format24bppRgb);
 
             byte* scan0 = (byte*)bitmapData.Scan0;
             // This is the row padding. Stride is rounded up to a multiple of 4 bytes, so width 5
