@@ -28,9 +28,7 @@ static class Example
         for (int i = 0; i < paths.Length; i++)
         {
             Bitmap image = new Bitmap(paths[i]);
-            // The filtered copy is turned into 32bpp: Mono draws a 24bpp bitmap only when stretched,
-            // and the viewer shows it at its own size.
-            foreach (Bitmap shown in new[] { image, new Bitmap(new CLOG().Apply(image)) })
+            foreach (Bitmap shown in new[] { image, new CLOG().Apply(image) })
             {
                 PictureBox box = new PictureBox { Image = shown };
                 tray.addPicBox(ref box);

@@ -105,17 +105,29 @@ namespace ThemedTestApp.Tests
                     Point click = Only(tray, 1);
                     Ui.Raise(tray.lblTransparentLabel, "OnMouseClick", new MouseEventArgs(MouseButtons.Left, 1, click.X, click.Y, 0));
                     Form viewer = Application.OpenForms.Cast<Form>().Single(f => f != form);
-                    Assert.Same(images[1], viewer.Controls.OfType<PictureBox>().Single().Image);
+                    Assert.Equal(Color.Green.ToArgb(), ((Bitmap)viewer.Controls.OfType<PictureBox>().Single().Image).GetPixel(20, 15).ToArgb());
                     viewer.Close();
                     Turned(tray);
                     Assert.Same(images[1], Front(tray).picBox.Image);
 
+                    // Deleting a picture below the chosen one keeps the chosen one chosen.
+                    tray.deletePicture(0);
+                    Assert.Same(images[1], tray.udrPicBoxTrayElements[tray.intSelected].picBox.Image);
                     tray.deletePicture();
-                    Assert.Equal(new[] { images[0], images[2] }, tray.udrPicBoxTrayElements.Select(e => e.picBox.Image));
+                    Assert.Equal(new[] { images[2] }, tray.udrPicBoxTrayElements.Select(e => e.picBox.Image));
 
                     int before = Front(tray).picBox.Height;
                     tray.picBackground.Size = new Size(800, 600);
                     Assert.True(Front(tray).picBox.Height > before);
+                    // The label draws the grown background's colour, then its image, beside the picture.
+                    using (Bitmap shown = new Bitmap(800, 600))
+                    {
+                        tray.lblTransparentLabel.DrawToBitmap(shown, new Rectangle(0, 0, 800, 600));
+                        Assert.Equal(tray.picBackground.BackColor.ToArgb(), shown.GetPixel(790, 590).ToArgb());
+                        tray.setBackGroundImage(Ui.Saved(Ui.Made(800, 600, (x, y) => Color.Yellow)));
+                        tray.lblTransparentLabel.DrawToBitmap(shown, new Rectangle(0, 0, 800, 600));
+                        Assert.Equal(Color.Yellow.ToArgb(), shown.GetPixel(790, 590).ToArgb());
+                    }
                 }
             });
         }
@@ -130,7 +142,7 @@ namespace ThemedTestApp.Tests
                 Form window = viewer.thisForm;
                 try
                 {
-                    Assert.Same(image, viewer.picTerritoryMap.Image);
+                    Assert.Equal(Color.FromArgb(10, 20, 0).ToArgb(), ((Bitmap)viewer.picTerritoryMap.Image).GetPixel(10, 20).ToArgb());
                     Assert.Equal(new Size(600, 400), viewer.picTerritoryMap.Size);
                     window.Size = new Size(300, 300);
                     int left = viewer.picTerritoryMap.Left;
@@ -206,6 +218,11 @@ namespace ThemedTestApp.Tests
                     Ui.Raise(box, "OnDragDrop", files);
                     Assert.Equal(new object[] { file, folder, "/data/a.png" }, list.Items.Cast<object>());
                     Assert.Equal(3, added);
+
+                    list.BrowseType = PathList.BrowseTypes.File;
+                    list.FilenameOnly = true;
+                    Ui.Raise(box, "OnDragDrop", new DragEventArgs(new DataObject(DataFormats.FileDrop, new[] { Path.Combine("data", "b.png") }), 0, 0, 0, DragDropEffects.All, DragDropEffects.None));
+                    Assert.Equal("b.png", list.Items[3]);
                 }
             });
         }
@@ -249,6 +266,7 @@ namespace ThemedTestApp.Tests
                     Click(list, "PictureEdit");
                     Assert.Equal(@"C:\Data\a.txt", list.Items[0]);
                     Assert.Equal(2, changed);
+                    list.Items[0] = Path.Combine("data", "a.txt");
                     list.SelectedIndex = 0;
                     Assert.Equal("a.txt", list.FileName);
                     list.BrowseType = PathList.BrowseTypes.Folder;

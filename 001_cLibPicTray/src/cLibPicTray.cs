@@ -421,6 +421,8 @@ namespace cLibPicTray
                 }
                 // trim array size computationally by one
                 System.Array.Resize<udtPicBoxTrayElement>(ref udrPicBoxTrayElements,udrPicBoxTrayElements.Length-1);
+                // the selected picture moved down one with the others
+                if (intIndexToDelete < intSelected) { intSelected--; }
             }
             repositionTray();
             // handle_newSelection clamps a selection that now points past the shortened array.
@@ -736,10 +738,16 @@ public class classTransparentCLabel:Label
         this.SetStyle(ControlStyles.Opaque,true);
     }
 
-    // Under Mono the label's own window hides the pictures behind it instead of letting them show
-    // through, so it draws them itself, from the back (last control) to the front (first).
+    // Under Mono the label's own window hides what lies behind it instead of letting it show
+    // through, so it draws it itself: the background box as that box paints itself (colour and
+    // image), then the pictures from the back (last control) to the front (first).
     protected override void OnPaint(PaintEventArgs e)
     {
+        if (Parent != null)
+        {
+            InvokePaintBackground(Parent, e);
+            InvokePaint(Parent, e);
+        }
         for (int i = (Parent == null) ? -1 : Parent.Controls.Count - 1; i >= 0; i--)
         {
             PictureBox pic = Parent.Controls[i] as PictureBox;

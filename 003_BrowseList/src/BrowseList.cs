@@ -216,17 +216,17 @@ namespace BrowseList
             get
             {
                 // Returns "" in Folder mode or with nothing selected. In File mode, a selected
-                // item without a backslash falls through to null. The non-short-circuit &
+                // item without a directory separator falls through to null. The non-short-circuit &
                 // evaluates both sides every time.
                 if (_browseType == BrowseTypes.File & ListBox1.SelectedIndex > -1)
                 {
                     // Late-bound call: IndexOf is resolved at run time on whatever object is
                     // selected. ObjTst returns a positive value when the result is above -1, that
-                    // is, when the item holds a backslash anywhere.
-                    if (ObjectType.ObjTst(LateBinding.LateGet(ListBox1.SelectedItem, null, "IndexOf", new object[] { @"\" }, null, null), -1, false) > 0)
+                    // is, when the item holds the separator anywhere.
+                    if (ObjectType.ObjTst(LateBinding.LateGet(ListBox1.SelectedItem, null, "IndexOf", new object[] { Path.DirectorySeparatorChar.ToString() }, null, null), -1, false) > 0)
                     {
                         // Text is the selected item's text, so "C:\Data\a.txt" gives "a.txt".
-                        return Text.Substring(Text.LastIndexOf(@"\") + 1);
+                        return Text.Substring(Text.LastIndexOf(Path.DirectorySeparatorChar) + 1);
                     }
                 }
                 else
@@ -905,10 +905,10 @@ namespace BrowseList
                 {
                     if (FilenameOnly)
                     {
-                        // Keeps only what follows the last backslash: "C:\Data\a.txt" becomes
+                        // Keeps only what follows the last directory separator: "C:\Data\a.txt" becomes
                         // "a.txt". The duplicate check above still compares the full path against
                         // the items.
-                        ListBox1.Items.Add(OpenFileDialog1.FileName.Substring(OpenFileDialog1.FileName.LastIndexOf(@"\") + 1));
+                        ListBox1.Items.Add(OpenFileDialog1.FileName.Substring(OpenFileDialog1.FileName.LastIndexOf(Path.DirectorySeparatorChar) + 1));
                         if (ItemAddedEvent is object)
                         {
                             // ItemAdded carries no data about the new path. Subscribers read Items
@@ -1085,7 +1085,7 @@ namespace BrowseList
                     // paths are always kept.
                     if (FilenameOnly & BrowseType == BrowseTypes.File)
                     {
-                        ListBox1.Items.Add(file.Substring(file.LastIndexOf(@"\") + 1));
+                        ListBox1.Items.Add(file.Substring(file.LastIndexOf(Path.DirectorySeparatorChar) + 1));
                         if (ItemAddedEvent is object)
                         {
                             // One ItemAdded per path actually added. The drag arguments are passed

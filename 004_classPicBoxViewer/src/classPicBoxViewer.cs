@@ -26,7 +26,9 @@ namespace classPicBoxViewer
       // AutoSize must be set before the image is assigned, because the centre below is read from
       // the resulting picture size.
       picTerritoryMap.SizeMode = PictureBoxSizeMode.AutoSize;
-      picTerritoryMap.Image = thisImage;
+      // A 32bpp copy is shown: under Mono a 24bpp image (every JPEG) in a picture box at its own
+      // size is not drawn at all.
+      picTerritoryMap.Image = new Bitmap(thisImage);
       picTerritoryMap.Visible = true;
       udrMapCenter.X = picTerritoryMap.Width / 2;
       udrMapCenter.Y = picTerritoryMap.Height / 2;
