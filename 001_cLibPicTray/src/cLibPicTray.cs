@@ -747,13 +747,13 @@ public class classTransparentCLabel:Label
         {
             InvokePaintBackground(Parent, e);
             InvokePaint(Parent, e);
-        }
-        for (int i = (Parent == null) ? -1 : Parent.Controls.Count - 1; i >= 0; i--)
-        {
-            PictureBox pic = Parent.Controls[i] as PictureBox;
-            if (pic != null && pic.Visible && pic.Image != null)
+            for (int i = Parent.Controls.Count - 1; i >= 0; i--)
             {
-                e.Graphics.DrawImage(pic.Image, pic.Bounds);
+                PictureBox pic = Parent.Controls[i] as PictureBox;
+                if (pic != null && pic.Visible && pic.Image != null)
+                {
+                    e.Graphics.DrawImage(pic.Image, pic.Bounds);
+                }
             }
         }
         base.OnPaint(e);
