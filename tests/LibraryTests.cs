@@ -102,6 +102,8 @@ namespace ThemedTestApp.Tests
                     Assert.Same(images[0], Front(tray).picBox.Image);
 
                     tray.bolPopUpClickedPic = true;
+                    int started = 0;
+                    tray.clickPicThread = new System.Threading.Thread(() => started++);
                     Point click = Only(tray, 1);
                     Ui.Raise(tray.lblTransparentLabel, "OnMouseClick", new MouseEventArgs(MouseButtons.Left, 1, click.X, click.Y, 0));
                     Form viewer = Application.OpenForms.Cast<Form>().Single(f => f != form);
@@ -109,6 +111,12 @@ namespace ThemedTestApp.Tests
                     viewer.Close();
                     Turned(tray);
                     Assert.Same(images[1], Front(tray).picBox.Image);
+                    // The click thread is started by the first click only.
+                    tray.bolPopUpClickedPic = false;
+                    click = Only(tray, 1);
+                    Ui.Raise(tray.lblTransparentLabel, "OnMouseClick", new MouseEventArgs(MouseButtons.Left, 1, click.X, click.Y, 0));
+                    tray.clickPicThread.Join();
+                    Assert.Equal(1, started);
 
                     // Deleting a picture below the chosen one keeps the chosen one chosen.
                     tray.deletePicture(0);
@@ -128,6 +136,11 @@ namespace ThemedTestApp.Tests
                         tray.lblTransparentLabel.DrawToBitmap(shown, new Rectangle(0, 0, 800, 600));
                         Assert.Equal(Color.Yellow.ToArgb(), shown.GetPixel(790, 590).ToArgb());
                     }
+                    // An emptied tray takes another reset and a delete.
+                    tray.resetPicTray();
+                    tray.resetPicTray();
+                    tray.deletePicture();
+                    Assert.Null(tray.udrPicBoxTrayElements);
                 }
             });
         }

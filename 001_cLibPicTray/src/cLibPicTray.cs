@@ -242,9 +242,9 @@ namespace cLibPicTray
             // enforce a turn
             bolClickPicBool = true;
             handle_newSelection();
-            // A Thread can be started only once, so a second click with the same clickPicThread
-            // instance throws.
-            if (clickPicThread != null) { clickPicThread.Start(); }
+            // A Thread can be started only once, so later clicks with the same clickPicThread
+            // instance leave it be.
+            if (clickPicThread != null && clickPicThread.ThreadState == System.Threading.ThreadState.Unstarted) { clickPicThread.Start(); }
 
             // handle popup
             if (bolPopUpClickedPic)
@@ -334,10 +334,9 @@ namespace cLibPicTray
         
         public void setTurningAngularStepSize(double dblAngularStepSize)
         {
-            // This uses the sign of the current step, not of the argument. If the current step is
-            // zero, every later value gives zero and the timer stays off. A negative current step
-            // reverses the given size.
-            this.dblTurnAngleStep = Math.Sign(dblTurnAngleStep) * dblAngularStepSize;
+            // This uses the sign of the current step, not of the argument: a negative current step
+            // reverses the given size, and a zero one keeps it as given.
+            this.dblTurnAngleStep = (dblTurnAngleStep < 0 ? -1 : 1) * dblAngularStepSize;
             if (dblTurnAngleStep == 0)
             {
                 this.tmrRotate.Enabled = false;
@@ -407,9 +406,9 @@ namespace cLibPicTray
         }
         public void deletePicture(int intIndexToDelete)
         {
-            // Deleting from a null tray throws here, because the Length check runs before any null
-            // test. Indices out of range skip the removal but still reposition the tray.
-            if ((intIndexToDelete >= 0) && (intIndexToDelete < udrPicBoxTrayElements.Length))
+            // Deleting from a null tray, or at an index out of range, skips the removal but still
+            // repositions the tray.
+            if ((udrPicBoxTrayElements != null) && (intIndexToDelete >= 0) && (intIndexToDelete < udrPicBoxTrayElements.Length))
             {
                 // get pic to autodispose
                 udrPicBoxTrayElements[intIndexToDelete].picBox.Dispose();
@@ -671,9 +670,9 @@ namespace cLibPicTray
         //****************************************
         public void resetPicTray()
         {
-            // This throws if the tray is already null. The values set after it differ from the
-            // ones in resetStandardParameters.
-            for (int i = 0; i < udrPicBoxTrayElements.Length; i++)
+            // A tray that is already null has no pictures to drop. The values set after it differ
+            // from the ones in resetStandardParameters.
+            for (int i = 0; udrPicBoxTrayElements != null && i < udrPicBoxTrayElements.Length; i++)
             {
                 udrPicBoxTrayElements[i].picBox.Visible = false;
                 udrPicBoxTrayElements[i].picBox.Dispose();
