@@ -178,7 +178,9 @@ namespace ThemedTestApp.Tests
             // All of word 1 sits in its centre ring, which carries no entropy.
             Assert.Equal(1.0, classify.SpatialDistribution[1, 0]);
             Assert.Equal(0, classify.Entropy[1]);
-            Assert.True(classify.Entropy[0] > 0);
+            // Word 0's rings hold 1/3, 0 and 2/3: -sum p log2 p, times 1 + (1/3 + 3 * 2/3) / 3.
+            double p = 1.0 / 3, q = 2.0 / 3;
+            Assert.Equal(-(p * Math.Log(p, 2) + q * Math.Log(q, 2)) * (1 + (p + 3 * q) / 3), classify.Entropy[0], 9);
         }
 
         [Fact]
@@ -220,6 +222,11 @@ namespace ThemedTestApp.Tests
             // the total; the spread around it is sqrt 3.
             zscore.ZSCORE2(Results(2, 3, 1, 4, 5), Results(2, 3, 1, 4, 5), 5, true);
             Assert.Equal(-6 / Math.Sqrt(3), zscore.ReturnList.Single(r => r.Filename == "file2").Deviation, 9);
+
+            // A list whose running sum meets half exactly stays at that level, 3 for 1, 2, 3, 6,
+            // while the other goes on to 4; file2 lies at both centres.
+            zscore.ZSCORE2(Results(1, 2, 3, 6), Results(2, 2, 4, 4), 4, true);
+            Assert.Equal(0, zscore.ReturnList.Single(r => r.Filename == "file2").Deviation, 9);
 
             zscore.ZSCORE3(Results(5, 2, 1, 4), Results(3, 4, 0, 7), Results(6, 2, 1, 9), 4, true);
             Assert.Equal("file2", zscore.ReturnList.OrderBy(r => r.Deviation).First().Filename);

@@ -99,6 +99,12 @@ namespace ThemedTestApp.Tests
                 Assert.Equal(0, result.GetPixel(7, 4).R);
                 Assert.Equal(0, result.GetPixel(0, 5).R);
             }
+            // A window of five takes pairs of its 25 cells the same way.
+            foreach (Bitmap result in new[] { new CLMFC(5, 2).Apply(pair), new COSFilterEntire(5, 2).Apply(pair) })
+            {
+                Assert.Equal(255, result.GetPixel(5, 3).R);
+                Assert.Equal(0, result.GetPixel(2, 5).R);
+            }
         }
 
         [Fact]

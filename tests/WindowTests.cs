@@ -22,6 +22,13 @@ namespace ThemedTestApp.Tests
                 using (Tiling form = new Tiling())
                 {
                     form.Show();
+                    // A file that is no image is refused, and nothing is tiled.
+                    string message = null;
+                    Ui.AnswerWith(NoImage(), "Open", box => { message = box.Text; Ui.Press(box, "OK"); });
+                    Ui.Field<Button>(form, "button2").PerformClick();
+                    Assert.Equal("Error", message);
+                    Assert.Null(Ui.Field<PictureBox>(form, "pictureBox2").Image);
+
                     Ui.AnswerWith(path, "Open");
                     Ui.Field<Button>(form, "button2").PerformClick();
 
@@ -33,6 +40,13 @@ namespace ThemedTestApp.Tests
                     Assert.Equal("8 x 8 tiles of 10 x 8", Ui.Field<Label>(form, "label22").Text);
                 }
             });
+        }
+
+        static string NoImage()
+        {
+            string path = Path.Combine(Ui.Folder(), "text.png");
+            File.WriteAllText(path, "not an image");
+            return path;
         }
 
         // A warm colour cast: red 150..220, green 60..120, blue 20..80.
@@ -96,6 +110,16 @@ namespace ThemedTestApp.Tests
                     // The preview mirrors the image at its edges, so its extremes are the image's.
                     Assert.Equal(150, Ui.Field<byte>(form, "minR"));
                     Assert.Equal(106, Ui.Field<byte>(form, "maxG"));
+
+                    // A cancelled load keeps them; a file that is no image is refused and disables the run.
+                    Ui.Answer(dialog => Ui.Press(dialog, "Cancel"));
+                    Ui.Field<Button>(form, "button1").PerformClick();
+                    Assert.Equal(150, Ui.Field<byte>(form, "minR"));
+                    string message = null;
+                    Ui.AnswerWith(NoImage(), "Open", box => { message = box.Text; Ui.Press(box, "OK"); });
+                    Ui.Field<Button>(form, "button1").PerformClick();
+                    Assert.Equal("Error", message);
+                    Assert.False(Ui.Field<Button>(form, "button2").Enabled);
                 }
             });
         }

@@ -946,6 +946,7 @@ namespace ThemedTestApp
         private void backgroundWorker1_RunWorkerCompleted_1(object sender, System.ComponentModel.RunWorkerCompletedEventArgs e)
         {
             panel1.Visible = false;
+            if (e.Error != null) { MessageBox.Show(this, e.Error.Message, "Error", MessageBoxButtons.OK, MessageBoxIcon.Error); }
         }
 
         private unsafe void button1_Click_1(object sender, EventArgs e)
@@ -955,24 +956,25 @@ namespace ThemedTestApp
             ExpG = new double[256];
             ExpB = new double[256];
 
-
-            meanR = 0.0;
-            minR = 255;
-            maxR = 0;
-            sdR = 0.0;
-
-            meanG = 0.0;
-            minG = 255;
-            maxG = 0;
-            sdG = 0.0;
-
-            meanB = 0.0;
-            minB = 255;
-            maxB = 0;
-            sdB = 0.0;
-
             if (openFileDialog1.ShowDialog() == DialogResult.OK)
             {
+                // Reset only once a file is chosen, so a cancelled dialog keeps the statistics of
+                // the image loaded before.
+                meanR = 0.0;
+                minR = 255;
+                maxR = 0;
+                sdR = 0.0;
+
+                meanG = 0.0;
+                minG = 255;
+                maxG = 0;
+                sdG = 0.0;
+
+                meanB = 0.0;
+                minB = 255;
+                maxB = 0;
+                sdB = 0.0;
+
                 try
                 {
                     // GDI+ keeps the source file open for as long as this Bitmap lives, and it
@@ -1709,10 +1711,14 @@ namespace ThemedTestApp
                     degree = (int)(d1);
 
                     // Reached only when the whole analysis completes. Any exception above skips
-                    // this line and is swallowed by the empty catch.
+                    // this line; the catch then disables the run, whose statistics were reset.
                     button2.Enabled = true;
                 }
-                catch { }
+                catch
+                {
+                    button2.Enabled = false;
+                    MessageBox.Show(this, "Failed reading image file", "Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                }
 
 
             }

@@ -305,13 +305,12 @@ namespace ThemedTestApp
             long Numerator = 1;
             long Denominator = 1;
 
-            // The numerator is the product k+1 .. n. It grows fast: for Power 5 (n = 25) and k 2,
-            // 25!/2! is already beyond the long range.
-            for (int i = CombinationsOf + 1; i <= Power * Power; i++) { Numerator *= i; }
+            // The numerator is the product n-k+1 .. n, k factors, so it stays in the long range:
+            // for Power 5 (n = 25) and k 8 it is 25!/17!, about 4.3e10.
+            for (int i = Power * Power - CombinationsOf + 1; i <= Power * Power; i++) { Numerator *= i; }
 
-            // The denominator is (n-k)!. If k is at least n, this loop does not run and the result
-            // equals the numerator.
-            for (int i = 1; i <= Power * Power - CombinationsOf; i++) { Denominator *= i; }
+            // The denominator is k!.
+            for (int i = 1; i <= CombinationsOf; i++) { Denominator *= i; }
 
             return Numerator / Denominator;
 

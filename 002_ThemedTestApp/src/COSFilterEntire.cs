@@ -379,23 +379,23 @@ namespace ThemedTestApp
         }
 
         /// <summary>
-        /// Returns C(n, k) with n = Power * Power. a is n! / k!, built from k+1 to n. b is (n -
-        /// k)!. The result of a / b is exact. For example, n 9 and k 3 gives 504 / 6 = 84. a is a
-        /// product of long values and grows with n.
+        /// Returns C(n, k) with n = Power * Power. a is n! / (n - k)!, built from n-k+1 to n. b is
+        /// k!. The result of a / b is exact. For example, n 9 and k 3 gives 504 / 6 = 84. a has
+        /// only k factors, so it stays in the long range for a window of five and more.
         /// </summary>
         private long PossibleCombinations(int Power, int CombinationsOf)
         {
             long a = 1;
             long b = 1;
-            int i = CombinationsOf + 1;
-            // If k equals n, this loop is empty and a stays 1, which gives C(n, n) = 1.
+            int i = (Power * Power) - CombinationsOf + 1;
+            // If k equals n, a is n! and b is k!, which gives C(n, n) = 1.
             while (i <= Power * Power)
             {
                 a = a * i;
                 i++;
             }
             i = 1;
-            while (i <= (Power * Power) - CombinationsOf)
+            while (i <= CombinationsOf)
             {
                 b = b * i;
                 i++;

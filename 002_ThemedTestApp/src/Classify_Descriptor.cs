@@ -324,8 +324,8 @@ namespace ThemedTestApp
                 if (SpatialDistribution[i, 2] > 0) Score3 = SpatialDistribution[i, 2];
                 Entropy[i] = 0;
                 if (Score1 > 0) Entropy[i] = Entropy[i] + 1.0 * (-Score1 * System.Math.Log(Score1, 2));
-                if (Score2 > 0) Entropy[i] = Entropy[i] + 1.0 * (1 - Score2 * System.Math.Log(Score2, 2));
-                if (Score3 > 0) Entropy[i] = Entropy[i] + 1.0 * (1 - Score3 * System.Math.Log(Score3, 2));
+                if (Score2 > 0) Entropy[i] = Entropy[i] + 1.0 * (-Score2 * System.Math.Log(Score2, 2));
+                if (Score3 > 0) Entropy[i] = Entropy[i] + 1.0 * (-Score3 * System.Math.Log(Score3, 2));
                 // The entropy is scaled by one plus the ring-weighted mean. Weight 1, 2 and 3 go
                 // to the inner, middle and outer rings, so spread toward the edge raises the
                 // value.
@@ -371,6 +371,7 @@ namespace ThemedTestApp
                 Weights[j] = Convert.ToDouble(line);
                 j++;
             }
+            file.Close();
             return Weights;
         }
 

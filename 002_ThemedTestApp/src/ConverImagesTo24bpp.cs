@@ -7,14 +7,21 @@ namespace ThemedTestApp
     class ConverImagesTo24bpp
     {
         /// <summary>
-        /// 24bpp and 32bpp ARGB inputs are returned as the same object, not copied. Every other
-        /// format is treated as 8bpp indexed, one palette byte per pixel.
+        /// 24bpp and 32bpp ARGB inputs are returned as the same object, not copied. 8bpp indexed
+        /// input is expanded through its palette, one palette byte per pixel; every other format
+        /// is drawn into a 24bpp copy.
         /// </summary>
         unsafe public Bitmap CloneImage(Bitmap srcImg)
         {
             if (srcImg.PixelFormat == PixelFormat.Format24bppRgb || srcImg.PixelFormat == PixelFormat.Format32bppArgb)
             {
                 return srcImg;
+            }
+            else if (srcImg.PixelFormat != PixelFormat.Format8bppIndexed)
+            {
+                Bitmap copy = new Bitmap(srcImg.Width, srcImg.Height, PixelFormat.Format24bppRgb);
+                using (Graphics graphics = Graphics.FromImage(copy)) { graphics.DrawImage(srcImg, 0, 0, srcImg.Width, srcImg.Height); }
+                return copy;
             }
             else
             {

@@ -155,12 +155,13 @@ namespace ThemedTestApp
         {
             // Stretching and equalisation act on the full-size image before it is resized.
             CStreach pStrench = new CStreach();
+            // The caller's image is kept; each copy made below is disposed once the next is made.
             image = pStrench.Apply(image);
             CLMFEOR pEqual = new CLMFEOR(3);
-            image = pEqual.Apply(image);
+            using (Bitmap stretched = image) image = pEqual.Apply(stretched);
             histogram = new double[128];
 
-            image = ResizeBitmap(image, MAX_IMG_HEIGHT, MAX_IMG_HEIGHT);
+            using (Bitmap equalised = image) image = ResizeBitmap(equalised, MAX_IMG_HEIGHT, MAX_IMG_HEIGHT);
 
             this.imgWidth = image.Width;
             this.imgHeight = image.Height;
@@ -197,6 +198,7 @@ namespace ThemedTestApp
             }
             //unlock bitmap
             image.UnlockBits(imageData);
+            image.Dispose();
 
             dir = directionality();
 

@@ -50,11 +50,12 @@ namespace ThemedTestApp
                     c = StartFrom + links.Count;
                     Stream stream = new WebClient().OpenRead(str);
                     Bitmap bitmap;
-                    bitmap = new Bitmap(System.Drawing.Image.FromStream(stream));
+                    using (System.Drawing.Image decoded = System.Drawing.Image.FromStream(stream)) { bitmap = new Bitmap(decoded); }
                     // Closing frees the connection for the next thumbnail.
                     stream.Close();
                     // The c:/GTemp folder must already exist or Save throws.
                     bitmap.Save("c:/GTemp/GoogleResult_" + c);
+                    bitmap.Dispose();
                     GoogleResultsLowRess.Add("c:/GTemp/GoogleResult_" + c);
            
                 }

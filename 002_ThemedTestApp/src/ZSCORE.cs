@@ -110,40 +110,39 @@ namespace ThemedTestApp
                 // the centre is 3.
                 for (var i = 0; i < MaxRangeInt; i++)
                 {
-                    // The test uses <=, so a list whose running sum equals exactly half still
-                    // advances one more bin on the next pass. Its centre can therefore move past
-                    // that bin when another list has not yet finished.
-                    if (Mediat[0] <= HistDivRes[0] / 2)
+                    // The test uses <, so a list whose running sum equals exactly half stays at
+                    // that bin while the other lists go on.
+                    if (Mediat[0] < HistDivRes[0] / 2)
                     {
                         Mediat[0] = Mediat[0] + (HistMed[0, i] * i);
                         Median1[0] = i;
                     }
 
-                    if (Mediat[1] <= HistDivRes[1] / 2)
+                    if (Mediat[1] < HistDivRes[1] / 2)
                     {
                         Mediat[1] = Mediat[1] + (HistMed[1, i] * i);
                         Median1[1] = i;
                     }
 
-                    if (Mediat[2] <= HistDivRes[2] / 2)
+                    if (Mediat[2] < HistDivRes[2] / 2)
                     {
                         Mediat[2] = Mediat[2] + (HistMed[2, i] * i);
                         Median1[2] = i;
                     }
 
-                    if (Mediat[3] <= HistDivRes[3] / 2)
+                    if (Mediat[3] < HistDivRes[3] / 2)
                     {
                         Mediat[3] = Mediat[3] + (HistMed[3, i] * i);
                         Median1[3] = i;
                     }
 
-                    if (Mediat[4] <= HistDivRes[4] / 2)
+                    if (Mediat[4] < HistDivRes[4] / 2)
                     {
                         Mediat[4] = Mediat[4] + (HistMed[4, i] * i);
                         Median1[4] = i;
                     }
 
-                    if (Mediat[5] <= HistDivRes[5] / 2)
+                    if (Mediat[5] < HistDivRes[5] / 2)
                     {
                         Mediat[5] = Mediat[5] + (HistMed[5, i] * i);
                         Median1[5] = i;
@@ -282,19 +281,19 @@ namespace ThemedTestApp
                 {
                     // Half-of-total walk, as in ZSCORE6. Each list's centre is the first bin where
                     // its cumulative value sum reaches half.
-                    if (Mediat[0] <= HistDivRes[0] / 2)
+                    if (Mediat[0] < HistDivRes[0] / 2)
                     {
                         Mediat[0] = Mediat[0] + (HistMed[0, i] * i);
                         Median1[0] = i;
                     }
 
-                    if (Mediat[1] <= HistDivRes[1] / 2)
+                    if (Mediat[1] < HistDivRes[1] / 2)
                     {
                         Mediat[1] = Mediat[1] + (HistMed[1, i] * i);
                         Median1[1] = i;
                     }
 
-                    if (Mediat[2] <= HistDivRes[2] / 2)
+                    if (Mediat[2] < HistDivRes[2] / 2)
                     {
                         Mediat[2] = Mediat[2] + (HistMed[2, i] * i);
                         Median1[2] = i;
@@ -395,13 +394,13 @@ namespace ThemedTestApp
 
                 for (var i = 0; i < MaxRangeInt; i++)
                 {
-                    if (Mediat[0] <= HistDivRes[0] / 2)
+                    if (Mediat[0] < HistDivRes[0] / 2)
                     {
                         Mediat[0] = Mediat[0] + (HistMed[0, i] * i);
                         Median1[0] = i;
                     }
 
-                    if (Mediat[1] <= HistDivRes[1] / 2)
+                    if (Mediat[1] < HistDivRes[1] / 2)
                     {
                         Mediat[1] = Mediat[1] + (HistMed[1, i] * i);
                         Median1[1] = i;

@@ -41,22 +41,24 @@ namespace Encryption
             bmpimg.UnlockBits(bitmapData);
 
 
-            // From here on, the height is used as both the width and the height. The wrap indices
-            // and the output size below are therefore only consistent for square images.
+            // t is the height and w the width; each wraps its own index.
             int t = bitmapData.Height;
+            int w = bitmapData.Width;
 
-            // t1 is the last index and t2 the one before it. With t = 256 these are 255 and 254.
-            // Wrapped neighbours index these directly.
+            // t1 is the last row index and t2 the one before it, w1 and w2 the same for columns.
+            // With t = 256 these are 255 and 254. Wrapped neighbours index these directly.
             int t1 = bitmapData.Height - 1;
             int t2 = bitmapData.Height - 2;
+            int w1 = w - 1;
+            int w2 = w - 2;
             // t3 is never read.
             int t3 = bitmapData.Width - 3;
 
-            // This handles the interior only, with rows and columns 1..t2. The outer ring is
-            // filled by the wrap-around blocks that follow, so every cell of the t x t output is
+            // This handles the interior only, with rows 1..t2 and columns 1..w2. The outer ring is
+            // filled by the wrap-around blocks that follow, so every cell of the w x t output is
             // written before it is copied out.
             for (int y = 1; y <= t2; y++)
-                for (int x = 1; x <= t2; ++x)
+                for (int x = 1; x <= w2; ++x)
                 {
                     // XOR of nine values from 0..255 stays within 0..255, so the byte casts below
                     // lose nothing.
@@ -76,23 +78,25 @@ namespace Encryption
 
 
             // These are the edge strips, excluding the corners. Column 0 takes its left neighbour
-            // from column t1, and column t1 takes its right neighbour from column 0. Rows 0 and t1
-            // do the same vertically.
-            for (int y = 1; y <= t2; y++)
+            // from column w1, and column w1 takes its right neighbour from column 0. Rows 0 and t1
+            // do the same vertically. The loop runs to the longer side: past the shorter one it
+            // writes only corner cells, which the corner blocks below set again, or cells outside
+            // the output.
+            for (int y = 1; y <= System.Math.Max(t2, w2); y++)
             {
                 // The terms are grouped by column as t1, then 1, then 0. Order does not matter for
                 // XOR, so this still covers the full 3x3 block.
-                FiltedImageTable[0, 0, y] = ImageTable[0, t1, y - 1] ^ ImageTable[0, t1, y] ^ ImageTable[0, t1, y + 1] ^
+                FiltedImageTable[0, 0, y] = ImageTable[0, w1, y - 1] ^ ImageTable[0, w1, y] ^ ImageTable[0, w1, y + 1] ^
                                                         ImageTable[0, 1, y - 1] ^ ImageTable[0, 1, y] ^ ImageTable[0, 1, y + 1] ^
                                                         ImageTable[0, 0, y - 1] ^ ImageTable[0, 0, y] ^ ImageTable[0, 0, y + 1];
 
 
-                FiltedImageTable[1, 0, y] = ImageTable[1, t1, y - 1] ^ ImageTable[1, t1, y] ^ ImageTable[1, t1, y + 1] ^
+                FiltedImageTable[1, 0, y] = ImageTable[1, w1, y - 1] ^ ImageTable[1, w1, y] ^ ImageTable[1, w1, y + 1] ^
                                                         ImageTable[1, 1, y - 1] ^ ImageTable[1, 1, y] ^ ImageTable[1, 1, y + 1] ^
                                                         ImageTable[1, 0, y - 1] ^ ImageTable[1, 0, y] ^ ImageTable[1, 0, y + 1];
 
 
-                FiltedImageTable[2, 0, y] = ImageTable[2, t1, y - 1] ^ ImageTable[2, t1, y] ^ ImageTable[2, t1, y + 1] ^
+                FiltedImageTable[2, 0, y] = ImageTable[2, w1, y - 1] ^ ImageTable[2, w1, y] ^ ImageTable[2, w1, y + 1] ^
                                                       ImageTable[2, 1, y - 1] ^ ImageTable[2, 1, y] ^ ImageTable[2, 1, y + 1] ^
                                                       ImageTable[2, 0, y - 1] ^ ImageTable[2, 0, y] ^ ImageTable[2, 0, y + 1];
 
@@ -111,18 +115,18 @@ namespace Encryption
 
 
 
-                FiltedImageTable[0, t1, y] = ImageTable[0, t2, y - 1] ^ ImageTable[0, t2, y] ^ ImageTable[0, t2, y + 1] ^
-                                              ImageTable[0, t1, y - 1] ^ ImageTable[0, t1, y] ^ ImageTable[0, t1, y + 1] ^
+                FiltedImageTable[0, w1, y] = ImageTable[0, w2, y - 1] ^ ImageTable[0, w2, y] ^ ImageTable[0, w2, y + 1] ^
+                                              ImageTable[0, w1, y - 1] ^ ImageTable[0, w1, y] ^ ImageTable[0, w1, y + 1] ^
                                               ImageTable[0, 0, y - 1] ^ ImageTable[0, 0, y] ^ ImageTable[0, 0, y + 1];
 
 
-                FiltedImageTable[1, t1, y] = ImageTable[1, t2, y - 1] ^ ImageTable[1, t2, y] ^ ImageTable[1, t2, y + 1] ^
-                                             ImageTable[1, t1, y - 1] ^ ImageTable[1, t1, y] ^ ImageTable[1, t1, y + 1] ^
+                FiltedImageTable[1, w1, y] = ImageTable[1, w2, y - 1] ^ ImageTable[1, w2, y] ^ ImageTable[1, w2, y + 1] ^
+                                             ImageTable[1, w1, y - 1] ^ ImageTable[1, w1, y] ^ ImageTable[1, w1, y + 1] ^
                                              ImageTable[1, 0, y - 1] ^ ImageTable[1, 0, y] ^ ImageTable[1, 0, y + 1];
 
 
-                FiltedImageTable[2, t1, y] = ImageTable[2, t2, y - 1] ^ ImageTable[2, t2, y] ^ ImageTable[2, t2, y + 1] ^
-                                             ImageTable[2, t1, y - 1] ^ ImageTable[2, t1, y] ^ ImageTable[2, t1, y + 1] ^
+                FiltedImageTable[2, w1, y] = ImageTable[2, w2, y - 1] ^ ImageTable[2, w2, y] ^ ImageTable[2, w2, y + 1] ^
+                                             ImageTable[2, w1, y - 1] ^ ImageTable[2, w1, y] ^ ImageTable[2, w1, y + 1] ^
                                              ImageTable[2, 0, y - 1] ^ ImageTable[2, 0, y] ^ ImageTable[2, 0, y + 1];
 
                 FiltedImageTable[0, y, t1] = ImageTable[0, y - 1, t2] ^ ImageTable[0, y - 1, t1] ^ ImageTable[0, y - 1, 0] ^
@@ -142,79 +146,79 @@ namespace Encryption
             }
 
             // The four corners wrap in both directions at once. For example, (0,0) combines
-            // columns t1, 0 and 1 with rows t1, 0 and 1.
-            FiltedImageTable[0, 0, 0] = ImageTable[0, t1, t1] ^ ImageTable[0, t1, 0] ^ ImageTable[0, t1, 1] ^
+            // columns w1, 0 and 1 with rows t1, 0 and 1.
+            FiltedImageTable[0, 0, 0] = ImageTable[0, w1, t1] ^ ImageTable[0, w1, 0] ^ ImageTable[0, w1, 1] ^
                                          ImageTable[0, 0, t1] ^ ImageTable[0, 0, 0] ^ ImageTable[0, 0, 1] ^
                                          ImageTable[0, 1, t1] ^ ImageTable[0, 1, 0] ^ ImageTable[0, 1, 1];
 
 
-            FiltedImageTable[1, 0, 0] = ImageTable[1, t1, t1] ^ ImageTable[1, t1, 0] ^ ImageTable[1, t1, 1] ^
+            FiltedImageTable[1, 0, 0] = ImageTable[1, w1, t1] ^ ImageTable[1, w1, 0] ^ ImageTable[1, w1, 1] ^
                                              ImageTable[1, 0, t1] ^ ImageTable[1, 0, 0] ^ ImageTable[1, 0, 1] ^
                                              ImageTable[1, 1, t1] ^ ImageTable[1, 1, 0] ^ ImageTable[1, 1, 1];
 
 
-            FiltedImageTable[2, 0, 0] = ImageTable[2, t1, t1] ^ ImageTable[2, t1, 0] ^ ImageTable[2, t1, 1] ^
+            FiltedImageTable[2, 0, 0] = ImageTable[2, w1, t1] ^ ImageTable[2, w1, 0] ^ ImageTable[2, w1, 1] ^
                                             ImageTable[2, 0, t1] ^ ImageTable[2, 0, 0] ^ ImageTable[2, 0, 1] ^
                                             ImageTable[2, 1, t1] ^ ImageTable[2, 1, 0] ^ ImageTable[2, 1, 1];
 
 
 
 
-            FiltedImageTable[0, t1, 0] = ImageTable[0, t2, t1] ^ ImageTable[0, t2, 0] ^ ImageTable[0, t2, 1] ^
-                                        ImageTable[0, t1, t1] ^ ImageTable[0, t1, 0] ^ ImageTable[0, t1, 1] ^
+            FiltedImageTable[0, w1, 0] = ImageTable[0, w2, t1] ^ ImageTable[0, w2, 0] ^ ImageTable[0, w2, 1] ^
+                                        ImageTable[0, w1, t1] ^ ImageTable[0, w1, 0] ^ ImageTable[0, w1, 1] ^
                                         ImageTable[0, 0, t1] ^ ImageTable[0, 0, 0] ^ ImageTable[0, 0, 1];
 
 
-            FiltedImageTable[1, t1, 0] = ImageTable[1, t2, t1] ^ ImageTable[1, t2, 0] ^ ImageTable[1, t2, 1] ^
-                                          ImageTable[1, t1, t1] ^ ImageTable[1, t1, 0] ^ ImageTable[1, t1, 1] ^
+            FiltedImageTable[1, w1, 0] = ImageTable[1, w2, t1] ^ ImageTable[1, w2, 0] ^ ImageTable[1, w2, 1] ^
+                                          ImageTable[1, w1, t1] ^ ImageTable[1, w1, 0] ^ ImageTable[1, w1, 1] ^
                                           ImageTable[1, 0, t1] ^ ImageTable[1, 0, 0] ^ ImageTable[1, 0, 1];
 
 
-            FiltedImageTable[2, t1, 0] = ImageTable[2, t2, t1] ^ ImageTable[2, t2, 0] ^ ImageTable[2, t2, 1] ^
-                                         ImageTable[2, t1, t1] ^ ImageTable[2, t1, 0] ^ ImageTable[2, t1, 1] ^
+            FiltedImageTable[2, w1, 0] = ImageTable[2, w2, t1] ^ ImageTable[2, w2, 0] ^ ImageTable[2, w2, 1] ^
+                                         ImageTable[2, w1, t1] ^ ImageTable[2, w1, 0] ^ ImageTable[2, w1, 1] ^
                                          ImageTable[2, 0, t1] ^ ImageTable[2, 0, 0] ^ ImageTable[2, 0, 1];
 
-            FiltedImageTable[0, 0, t1] = ImageTable[0, t1, t2] ^ ImageTable[0, t1, t1] ^ ImageTable[0, t1, 0] ^
+            FiltedImageTable[0, 0, t1] = ImageTable[0, w1, t2] ^ ImageTable[0, w1, t1] ^ ImageTable[0, w1, 0] ^
                                         ImageTable[0, 0, t2] ^ ImageTable[0, 0, t1] ^ ImageTable[0, 0, 0] ^
                                          ImageTable[0, 1, t2] ^ ImageTable[0, 1, t1] ^ ImageTable[0, 1, 0];
 
 
-            FiltedImageTable[1, 0, t1] = ImageTable[1, t1, t2] ^ ImageTable[1, t1, t1] ^ ImageTable[1, t1, 0] ^
+            FiltedImageTable[1, 0, t1] = ImageTable[1, w1, t2] ^ ImageTable[1, w1, t1] ^ ImageTable[1, w1, 0] ^
                                            ImageTable[1, 0, t2] ^ ImageTable[1, 0, t1] ^ ImageTable[1, 0, 0] ^
                                            ImageTable[1, 1, t2] ^ ImageTable[1, 1, t1] ^ ImageTable[1, 1, 0];
 
 
-            FiltedImageTable[2, 0, t1] = ImageTable[2, t1, t2] ^ ImageTable[2, t1, t1] ^ ImageTable[2, t1, 0] ^
+            FiltedImageTable[2, 0, t1] = ImageTable[2, w1, t2] ^ ImageTable[2, w1, t1] ^ ImageTable[2, w1, 0] ^
                                           ImageTable[2, 0, t2] ^ ImageTable[2, 0, t1] ^ ImageTable[2, 0, 0] ^
                                           ImageTable[2, 1, t2] ^ ImageTable[2, 1, t1] ^ ImageTable[2, 1, 0];
 
 
-            FiltedImageTable[0, t1, t1] = ImageTable[0, t2, t2] ^ ImageTable[0, t2, t1] ^ ImageTable[0, t2, 0] ^
-                                           ImageTable[0, t1, t2] ^ ImageTable[0, t1, t1] ^ ImageTable[0, t1, 0] ^
+            FiltedImageTable[0, w1, t1] = ImageTable[0, w2, t2] ^ ImageTable[0, w2, t1] ^ ImageTable[0, w2, 0] ^
+                                           ImageTable[0, w1, t2] ^ ImageTable[0, w1, t1] ^ ImageTable[0, w1, 0] ^
                                             ImageTable[0, 0, t2] ^ ImageTable[0, 0, t1] ^ ImageTable[0, 0, 0];
 
 
-            FiltedImageTable[1, t1, t1] = ImageTable[1, t2, t2] ^ ImageTable[1, t2, t1] ^ ImageTable[1, t2, 0] ^
-                                           ImageTable[1, t1, t2] ^ ImageTable[1, t1, t1] ^ ImageTable[1, t1, 0] ^
+            FiltedImageTable[1, w1, t1] = ImageTable[1, w2, t2] ^ ImageTable[1, w2, t1] ^ ImageTable[1, w2, 0] ^
+                                           ImageTable[1, w1, t2] ^ ImageTable[1, w1, t1] ^ ImageTable[1, w1, 0] ^
                                             ImageTable[1, 0, t2] ^ ImageTable[1, 0, t1] ^ ImageTable[1, 0, 0];
 
 
-            FiltedImageTable[2, t1, t1] = ImageTable[2, t2, t2] ^ ImageTable[2, t2, t1] ^ ImageTable[2, t2, 0] ^
-                                           ImageTable[2, t1, t2] ^ ImageTable[2, t1, t1] ^ ImageTable[2, t1, 0] ^
+            FiltedImageTable[2, w1, t1] = ImageTable[2, w2, t2] ^ ImageTable[2, w2, t1] ^ ImageTable[2, w2, 0] ^
+                                           ImageTable[2, w1, t2] ^ ImageTable[2, w1, t1] ^ ImageTable[2, w1, 0] ^
                                             ImageTable[2, 0, t2] ^ ImageTable[2, 0, t1] ^ ImageTable[2, 0, 0];
 
 
-            // The output is always t x t, using the source height. Only the inner t x t of the
-            // 258x258 FiltedImageTable is written here.
-            Bitmap newImage = new Bitmap(t, t, PixelFormat.Format24bppRgb);
+            // The output is w x t, the source size. Only the inner w x t of the 258x258
+            // FiltedImageTable is written here.
+            Bitmap newImage = new Bitmap(w, t, PixelFormat.Format24bppRgb);
             // Locked for writing, so the pixels written through the pointer are kept on UnlockBits.
-            bitmapData = newImage.LockBits(new Rectangle(0, 0, t, t), ImageLockMode.WriteOnly, PixelFormat.Format24bppRgb);
+            bitmapData = newImage.LockBits(new Rectangle(0, 0, w, t), ImageLockMode.WriteOnly, PixelFormat.Format24bppRgb);
             nOffset = bitmapData.Stride - bitmapData.Width * 3;
 
             scan0 = (byte*)bitmapData.Scan0.ToPointer();
             for (int yi = 0; yi < t; ++yi)
             {
-                for (int xi = 0; xi < t; ++xi)
+                for (int xi = 0; xi < w; ++xi)
                 {
                     scan0[2] = (byte)FiltedImageTable[0, xi, yi];
                     scan0[1] = (byte)FiltedImageTable[1, xi, yi];
