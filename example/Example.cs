@@ -34,7 +34,7 @@ static class Example
                 tray.addPicBox(ref box);
             }
             list.Items.Add(paths[i]);
-            // TSRD reads 24bpp images only, and trims (and disposes) the one it is given.
+            // TSRD reads 24bpp images only.
             Bitmap colour = new Bitmap(image.Width, image.Height, PixelFormat.Format24bppRgb);
             using (Graphics graphics = Graphics.FromImage(colour))
                 graphics.DrawImage(image, 0, 0, image.Width, image.Height);

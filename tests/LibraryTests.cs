@@ -21,8 +21,11 @@ namespace ThemedTestApp.Tests
         [Fact]
         public void ShapeDescriptorHas93ValuesInItsFixedOrder()
         {
-            double[] all = new TSRD.TSRD().GetTSRDescriptor(Shape());
+            Bitmap shape = Shape();
+            double[] all = new TSRD.TSRD().GetTSRDescriptor(shape);
             Assert.Equal(93, all.Length);
+            // The trimmed image is a copy: the one given stays usable.
+            Assert.Equal(Color.Black.ToArgb(), shape.GetPixel(10, 5).ToArgb());
             // Trimmed to the rectangle: width over height 2, all of it black.
             Assert.Equal(2.0, all[0]);
             Assert.Equal(1.0, all[1]);
@@ -201,6 +204,8 @@ namespace ThemedTestApp.Tests
                 using (Form form = new Form())
                 {
                     PathList list = Shown(form, PathList.BrowseTypes.File);
+                    // A new list browses folders, so the designer keeps a File setting.
+                    Assert.True(System.ComponentModel.TypeDescriptor.GetProperties(list)["BrowseType"].ShouldSerializeValue(list));
                     object sender = null;
                     int added = 0;
                     list.ItemAdded += (s, e) => { sender = s; added++; };

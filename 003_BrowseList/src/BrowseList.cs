@@ -190,7 +190,7 @@ namespace BrowseList
         /// An enum value indicating what type of list this is.
         /// </value>
         [Category("Behavior")]
-        [DefaultValue(BrowseTypes.File)]
+        [DefaultValue(BrowseTypes.Folder)]
         [Description("Specifies the type of search to be done, file or folder.")]
         public BrowseTypes BrowseType
         {
@@ -898,10 +898,9 @@ namespace BrowseList
         {
             if (OpenFileDialog1.ShowDialog() == DialogResult.OK)
             {
-                // FindString matches case-insensitively on the start of each item, so a path is
-                // skipped when any existing item begins with it. With "C:\Data\Reports" listed,
-                // browsing to "c:\data" adds nothing and raises no event.
-                if (ListBox1.FindString(OpenFileDialog1.FileName) == -1)
+                // FindStringExact matches whole items case-insensitively, so a path already listed,
+                // in any case, is skipped and raises no event.
+                if (ListBox1.FindStringExact(OpenFileDialog1.FileName) == -1)
                 {
                     if (FilenameOnly)
                     {
@@ -935,7 +934,7 @@ namespace BrowseList
         {
             if (FolderBrowserDialog1.ShowDialog() == DialogResult.OK)
             {
-                if (ListBox1.FindString(FolderBrowserDialog1.SelectedPath) == -1)
+                if (ListBox1.FindStringExact(FolderBrowserDialog1.SelectedPath) == -1)
                 {
                     ListBox1.Items.Add(FolderBrowserDialog1.SelectedPath);
                     if (ItemAddedEvent is object)
@@ -1016,10 +1015,10 @@ namespace BrowseList
                 string inputValue = Interaction.InputBox("Please edit the path below as neccessary.", "Edit Path", StringType.FromObject(ListBox1.SelectedItem));
                 if (StringType.StrCmp(inputValue, "", false) != 0)
                 {
-                    // The same prefix rule applies to edits, and the item being edited counts too.
-                    // Pressing OK without changing the text, or shortening "C:\Data\Old" to
-                    // "C:\Data", leaves the list as it was with no message and no ItemChanged.
-                    if (ListBox1.FindString(inputValue) == -1)
+                    // The same duplicate rule applies to edits, and the item being edited counts
+                    // too. Pressing OK without changing the text leaves the list as it was with no
+                    // message and no ItemChanged.
+                    if (ListBox1.FindStringExact(inputValue) == -1)
                     {
                         // VerifySource is checked only on edit. Paths from the dialogs or from a
                         // drop are added without this existence test.
@@ -1078,7 +1077,7 @@ namespace BrowseList
             string[] files = (string[])e.Data.GetData(DataFormats.FileDrop, false);
             foreach (string file in files)
             {
-                if (ListBox1.FindString(file) == -1)
+                if (ListBox1.FindStringExact(file) == -1)
                 {
                     // Drops are added whatever BrowseType is. Trimming to the last path segment
                     // happens only when FilenameOnly is set in File mode, so in Folder mode full

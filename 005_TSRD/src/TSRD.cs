@@ -58,6 +58,8 @@ namespace TSRD
       // Trim the image if neccessary
       if (TrimImage)
       {
+        // Trimming crops a copy and disposes it, so the caller's bitmap stays usable.
+        FinalImage = (Bitmap)Image.Clone();
         TrimTheImage();
       }
 
@@ -247,8 +249,8 @@ namespace TSRD
       FinalImage.UnlockBits(bmData);
       newbitmap.UnlockBits(newbmData);
 
-      // When trimming is on, this disposes the Bitmap the caller passed to GetTSRDescriptor.
-      // Afterwards FinalImage refers only to the cropped copy.
+      // This disposes the copy that GetTSRDescriptor made of the caller's Bitmap. Afterwards
+      // FinalImage refers only to the cropped copy.
       FinalImage.Dispose();
       FinalImage = newbitmap;
     }
@@ -465,11 +467,11 @@ namespace TSRD
 
       for (w = 0; w < width; w++)
       {
-        for (h = 0; h < height; h++)
+        for (h = height - 1; h >= 0; h--)
         {
-          // The inner loop overwrites on every hit, so the last match wins. BottomShape[w] ends as
-          // the largest h whose row height-1-h is black. TopShape[w] ends as height-1-h for the
-          // largest black row index h. Columns without black stay 0.
+          // The inner loop overwrites on every hit and runs down to h = 0, so the smallest h wins.
+          // BottomShape[w] ends as the height of the lowest black row above the bottom, and
+          // TopShape[w] as height-1-h for the topmost black row h. Columns without black stay 0.
           if ((p[3 * w + (height - h - 1) * stride] == 0) && (UseBSP))
           {
             TB.BottomShape[w] = h;
@@ -669,7 +671,7 @@ namespace TSRD
       if ((CentroidBand > 3) && (CentroidBand < (height / 2)))
       {
         StringBand = new int[4] { 0, 0, width - 1, CentroidBand - 1 };
-        UGIF = GetStringGrid(CreateBoxImage(StringBand));
+        using (Bitmap box = CreateBoxImage(StringBand)) { UGIF = GetStringGrid(box); }
       }
       else
       {
@@ -876,16 +878,16 @@ namespace TSRD
 
       if (CentroidBand == S)
       {
-        // Fallback when the downward walk did not move CentroidBand. It takes half the distance
-        // from that row to the bottom, measured from row 0.
-        CentroidBand = (height - 1 - CentroidBand) / 2;
+        // Fallback when the downward walk did not move CentroidBand. It takes the row halfway
+        // from that row to the bottom, as Compute_UGIF takes the row halfway from the top.
+        CentroidBand = CentroidBand + (height - 1 - CentroidBand) / 2;
       }
       // The lower band (CentroidBand+1 to the last row) is used only if it starts below mid-height
       // and spans more than 3 rows.
       if ((CentroidBand < height - 4) && (CentroidBand > (height) / 2))
       {
         StringBand = new int[] { 0, CentroidBand + 1, width - 1, (height - 1) };
-        DGIF = GetStringGrid(CreateBoxImage(StringBand));
+        using (Bitmap box = CreateBoxImage(StringBand)) { DGIF = GetStringGrid(box); }
       }
 
       return DGIF;
