@@ -158,10 +158,10 @@ namespace ThemedTestApp
             // The caller's image is kept; each copy made below is disposed once the next is made.
             image = pStrench.Apply(image);
             CLMFEOR pEqual = new CLMFEOR(3);
-            using (Bitmap stretched = image) image = pEqual.Apply(stretched);
+            using (Bitmap stretched = image) { image = pEqual.Apply(stretched); }
             histogram = new double[128];
 
-            using (Bitmap equalised = image) image = ResizeBitmap(equalised, MAX_IMG_HEIGHT, MAX_IMG_HEIGHT);
+            using (Bitmap equalised = image) { image = ResizeBitmap(equalised, MAX_IMG_HEIGHT, MAX_IMG_HEIGHT); }
 
             this.imgWidth = image.Width;
             this.imgHeight = image.Height;
