@@ -35,9 +35,9 @@ namespace ThemedTestApp
 
             
             // These hold cumulative counts. The TP arrays hold per-level counts.
-            double[] PB = new double[256];
-            double[] PG = new double[256];
             double[] PR = new double[256];
+            double[] PG = new double[256];
+            double[] PB = new double[256];
             double[] PV = new double[256];
 
             
@@ -99,10 +99,8 @@ namespace ThemedTestApp
             for ( int Index = 0; Index < 256; Index++)
             {
 
-                // PB accumulates the red counts (TPR) and PR the blue counts (TPB). They are read
-                // back with the same crossed naming below, so red still maps through the red CDF.
-                if (Index == 0) PB[Index] = TPR[Index];
-                else PB[Index] = PB[Index - 1] + TPR[Index];
+                if (Index == 0) PR[Index] = TPR[Index];
+                else PR[Index] = PR[Index - 1] + TPR[Index];
 
 
 
@@ -111,8 +109,8 @@ namespace ThemedTestApp
 
 
 
-                if (Index == 0) PR[Index] = TPB[Index];
-                else PR[Index] = PR[Index - 1] + TPB[Index];
+                if (Index == 0) PB[Index] = TPB[Index];
+                else PB[Index] = PB[Index - 1] + TPB[Index];
 
 
                 // PV[255] always equals Width*Height, so the top occupied level maps to 255.
@@ -150,9 +148,9 @@ namespace ThemedTestApp
 
                         // 255 times the count stays well within double range, and the quotient is
                         // always at most 255, so the byte cast does not wrap.
-                        Dst_Ptr[2] = (byte)((255 * PB[(int)Src_Ptr[2]]) / (Height * Width));
+                        Dst_Ptr[2] = (byte)((255 * PR[(int)Src_Ptr[2]]) / (Height * Width));
                         Dst_Ptr[1] = (byte)((255 * PG[(int)Src_Ptr[1]]) / (Height * Width));
-                        Dst_Ptr[0] = (byte)((255 * PR[(int)Src_Ptr[0]]) / (Height * Width));
+                        Dst_Ptr[0] = (byte)((255 * PB[(int)Src_Ptr[0]]) / (Height * Width));
 
                     }
 

@@ -55,17 +55,17 @@ namespace ThemedTestApp
             int i, j, x, y;
 
             // pixel char value as byte group
-            byte[] SourceByte = new byte[Power * Power], SourceByte_Red = new byte[Power * Power], SourceByte_Green = new byte[Power * Power],
+            byte[] SourceByte_Red = new byte[Power * Power], SourceByte_Green = new byte[Power * Power],
                     SourceByte_Blue = new byte[Power * Power];
 
             // half power
             int halfPower = Power >> 1;
 
             // get all raster combinations
-            long Combine = this.PossibleCombinations(Combinations);
+            long count = this.PossibleCombinations(Combinations);
 
             // combined bytes
-            Combine[] Red = new Combine[Combine], Green = new Combine[Combine], Blue = new Combine[Combine];
+            Combine[] Red = new Combine[count], Green = new Combine[count], Blue = new Combine[count];
 
             #endregion
 
@@ -103,9 +103,9 @@ namespace ThemedTestApp
                         // create counter of each processed pixel for each iteration
                         int Counter = 0;
                         // Cells outside the image leave their slots at 0, not at the previous pixel's values.
-                        System.Array.Clear(SourceByte, 0, SourceByte.Length);
                         System.Array.Clear(SourceByte_Red, 0, SourceByte_Red.Length);
                         System.Array.Clear(SourceByte_Green, 0, SourceByte_Green.Length);
+                        System.Array.Clear(SourceByte_Blue, 0, SourceByte_Blue.Length);
 
                         // horizontal line of the cross
                         j = 1;
@@ -135,9 +135,9 @@ namespace ThemedTestApp
 
                                     // GDI+ 24bpp memory is ordered blue, green, red, so index 2 of
                                     // a pixel is its red byte.
-                                    SourceByte[Counter] = pixel_ptr[2];
-                                    SourceByte_Red[Counter] = pixel_ptr[1];
-                                    SourceByte_Green[Counter] = pixel_ptr[0];
+                                    SourceByte_Red[Counter] = pixel_ptr[2];
+                                    SourceByte_Green[Counter] = pixel_ptr[1];
+                                    SourceByte_Blue[Counter] = pixel_ptr[0];
 
                                     Counter++;
                                 }
@@ -167,9 +167,9 @@ namespace ThemedTestApp
                                     {
 
 
-                                        SourceByte[Counter] = pixel_ptr[2];
-                                        SourceByte_Red[Counter] = pixel_ptr[1];
-                                        SourceByte_Green[Counter] = pixel_ptr[0];
+                                        SourceByte_Red[Counter] = pixel_ptr[2];
+                                        SourceByte_Green[Counter] = pixel_ptr[1];
+                                        SourceByte_Blue[Counter] = pixel_ptr[0];
 
                                         Counter++;
                                     }
@@ -185,9 +185,9 @@ namespace ThemedTestApp
                             {
                                 case 2:
                                     // combine all bytes together one from another without repetition or construction
-                                    this.CalcCombinationsFor2(SourceByte, Red);
-                                    this.CalcCombinationsFor2(SourceByte_Red, Green);
-                                    this.CalcCombinationsFor2(SourceByte_Green, Blue);
+                                    this.CalcCombinationsFor2(SourceByte_Red, Red);
+                                    this.CalcCombinationsFor2(SourceByte_Green, Green);
+                                    this.CalcCombinationsFor2(SourceByte_Blue, Blue);
 
                                     // AND logical operator of 1st value initialize
                                     UnitedByte_Red = (byte)(Red[0].Combine1 & Red[0].Combine2);
@@ -197,7 +197,7 @@ namespace ThemedTestApp
                                     
 
                                     // start with 2-nd value an OR it with 1st one and store in 1st byte
-                                    for(int c = 1; c < Combine; c++)
+                                    for(int c = 1; c < count; c++)
                                     {
                                         UnitedByte_Red = (byte)(UnitedByte_Red | (byte)(Red[c].Combine1 & Red[c].Combine2));
                                         UnitedByte_Green = (byte)(UnitedByte_Green | (byte)(Green[c].Combine1 & Green[c].Combine2));
@@ -206,15 +206,15 @@ namespace ThemedTestApp
                                     break;
 
                                 case 3:
-                                    this.CalcCombinationsFor3(SourceByte, Red);
-                                    this.CalcCombinationsFor3(SourceByte_Red, Green);
-                                    this.CalcCombinationsFor3(SourceByte_Green, Blue);
+                                    this.CalcCombinationsFor3(SourceByte_Red, Red);
+                                    this.CalcCombinationsFor3(SourceByte_Green, Green);
+                                    this.CalcCombinationsFor3(SourceByte_Blue, Blue);
 
                                     UnitedByte_Red = (byte)(Red[0].Combine1 & Red[0].Combine2 & Red[0].Combine3);
                                     UnitedByte_Green = (byte)(Green[0].Combine1 & Green[0].Combine2 & Green[0].Combine3);
                                     UnitedByte_Blue = (byte)(Blue[0].Combine1 & Blue[0].Combine2 & Blue[0].Combine3);
 
-                                    for (int c = 1; c < Combine; c++)
+                                    for (int c = 1; c < count; c++)
                                     {
                                         UnitedByte_Red = (byte)(UnitedByte_Red | (byte)(Red[c].Combine1 & Red[c].Combine2 & Red[c].Combine3));
                                         UnitedByte_Green = (byte)(UnitedByte_Green | (byte)(Green[c].Combine1 & Green[c].Combine2 & Green[c].Combine3));
@@ -223,15 +223,15 @@ namespace ThemedTestApp
                                     break;
 
                                 case 4:
-                                    this.CalcCombinationsFor4(SourceByte, Red);
-                                    this.CalcCombinationsFor4(SourceByte_Red, Green);
-                                    this.CalcCombinationsFor4(SourceByte_Green, Blue);
+                                    this.CalcCombinationsFor4(SourceByte_Red, Red);
+                                    this.CalcCombinationsFor4(SourceByte_Green, Green);
+                                    this.CalcCombinationsFor4(SourceByte_Blue, Blue);
 
                                     UnitedByte_Red = (byte)(Red[0].Combine1 & Red[0].Combine2 & Red[0].Combine3 & Red[0].Combine4);
                                     UnitedByte_Green = (byte)(Green[0].Combine1 & Green[0].Combine2 & Green[0].Combine3 & Green[0].Combine4);
                                     UnitedByte_Blue = (byte)(Blue[0].Combine1 & Blue[0].Combine2 & Blue[0].Combine3 & Blue[0].Combine4);
 
-                                    for (int c = 1; c < Combine; c++)
+                                    for (int c = 1; c < count; c++)
                                     {
                                         UnitedByte_Red = (byte)(UnitedByte_Red | (byte)(Red[c].Combine1 & Red[c].Combine2 & Red[c].Combine3 & Red[c].Combine4));
                                         UnitedByte_Green = (byte)(UnitedByte_Green | (byte)(Green[c].Combine1 & Green[c].Combine2 & Green[c].Combine3 & Green[c].Combine4));
@@ -276,23 +276,23 @@ namespace ThemedTestApp
         /// </summary>
         private long PossibleCombinations(int CombinationsOf)
         {
-            long foo = 1;
-            long bar = 1;
+            long Numerator = 1;
+            long Denominator = 1;
 
             // N! / (N-R)! * R!
 
             // 5! / R!
             for (int i = CombinationsOf + 1; i <= 5; i++)
             {
-                foo = foo * i;
+                Numerator = Numerator * i;
             }
             // (5 - R)!
             for (int i = 1; i <= (5 - CombinationsOf); i++)
             {
-                bar = bar * (i);
+                Denominator = Denominator * (i);
             }
 
-            return foo / bar;
+            return Numerator / Denominator;
         }
 
         /// <summary>

@@ -99,13 +99,13 @@ namespace ThemedTestApp
         {
 	for ( x = 0; x < Width; x++, Src_Ptr += 3, Dst_Ptr += 3 ) 
 	{
-            Min_Blue = 255;
-            Min_Green = 255;
             Min_Red = 255;
+            Min_Green = 255;
+            Min_Blue = 255;
 
-            Max_Blue = 0;
-            Max_Green = 0;
             Max_Red = 0;
+            Max_Green = 0;
+            Max_Blue = 0;
 
 
 
@@ -126,31 +126,29 @@ namespace ThemedTestApp
                             if (Col < 0) continue;
                             else if (Col >= Width) continue;
               
-              // Byte 2 is red in this layout, so the Blue/Red names are swapped relative to the
-              // data. Each channel is still handled on its own, so the result is unaffected.
-              if ( PixPtr[2] <= Min_Blue )
-                                Min_Blue = PixPtr[2];
+              if ( PixPtr[2] <= Min_Red )
+                                Min_Red = PixPtr[2];
               if ( PixPtr[1] <= Min_Green )
                                 Min_Green = PixPtr[1];
-              if ( PixPtr[0] <= Min_Red )
-                                Min_Red = PixPtr[0];
+              if ( PixPtr[0] <= Min_Blue )
+                                Min_Blue = PixPtr[0];
 
-              if ( PixPtr[2] >= Max_Blue)
-                                Max_Blue = PixPtr[2];
+              if ( PixPtr[2] >= Max_Red)
+                                Max_Red = PixPtr[2];
               if (PixPtr[1] >= Max_Green)
                                 Max_Green = PixPtr[1];
-              if (PixPtr[0] >= Max_Red)
-                                Max_Red = PixPtr[0];
+              if (PixPtr[0] >= Max_Blue)
+                                Max_Blue = PixPtr[0];
                         }
           }
-          if ( Max_Blue - Src_Ptr[2] <= Src_Ptr[2] - Min_Blue ) Dst_Ptr[2] = Max_Blue;
-          else Dst_Ptr[2] = Min_Blue;
+          if ( Max_Red - Src_Ptr[2] <= Src_Ptr[2] - Min_Red ) Dst_Ptr[2] = Max_Red;
+          else Dst_Ptr[2] = Min_Red;
 
           if ( Max_Green - Src_Ptr[1] <= Src_Ptr[1] - Min_Green ) Dst_Ptr[1] = Max_Green;
           else Dst_Ptr[1] = Min_Green;
 
-          if ( Max_Red - Src_Ptr[0] <= Src_Ptr[0] - Min_Red ) Dst_Ptr[0] = Max_Red;
-          else Dst_Ptr[0] = Min_Red;
+          if ( Max_Blue - Src_Ptr[0] <= Src_Ptr[0] - Min_Blue ) Dst_Ptr[0] = Max_Blue;
+          else Dst_Ptr[0] = Min_Blue;
 
          }
 
