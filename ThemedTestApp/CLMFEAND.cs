@@ -43,7 +43,7 @@ namespace ThemedTestApp
             byte[] arrayR = new byte[Power * Power];
             byte[] arrayG = new byte[Power * Power];
             byte[] arrayB = new byte[Power * Power];
-            // Holds up to Power * Power samples. Only the first MinValue entries are written and
+            // Holds up to Power * Power samples. Only the first SampleCount entries are written and
             // read for each pixel.
             byte[] resultValue = new byte[Power * Power];
             // Half-width of the window. For Power 3 this is 1, so u and v run from -1 to 1.
@@ -59,7 +59,7 @@ namespace ThemedTestApp
                         // Counts how many neighbours fall inside the image. This is Power * Power
                         // in the interior and fewer at borders and corners, for example 4 at a
                         // corner with Power 3.
-                        int MinValue = 0;
+                        int SampleCount = 0;
 
                         #region Power = 3x3
                         byte Minimum = 0;
@@ -97,22 +97,22 @@ namespace ThemedTestApp
                                 // srcPtr points at the centre pixel, so the neighbour is reached
                                 // by a signed offset. The bounds checks above keep it inside the
                                 // locked buffer.
-                                resultValue[MinValue] = srcPtr[u * stride + v];
-                                MinValue++;
+                                resultValue[SampleCount] = srcPtr[u * stride + v];
+                                SampleCount++;
                                 j++;
                             }
                             i++;
                         }
-                        // The centre pixel is always in the image, so MinValue is at least 1 and
+                        // The centre pixel is always in the image, so SampleCount is at least 1 and
                         // entry 0 holds a value from this pixel's own window.
                         Minimum = resultValue[0];
-                        for (int b = 1; b < MinValue; b++)
+                        for (int b = 1; b < SampleCount; b++)
                         {
                             // AND can only clear bits, so the result is never larger than any
                             // sample. For example, 0xF0 & 0x3C = 0x30.
                             Minimum = (byte)(Minimum & resultValue[b]);
                         }
-                        dstPtr[0] = (Minimum <= 0xff) ? ((Minimum < 0) ? ((byte)0) : Minimum) : ((byte)0xff);
+                        dstPtr[0] = Minimum;
                         #endregion
 
                         // The pointers advance by one byte per pixel, and by offset at the end of
@@ -126,7 +126,7 @@ namespace ThemedTestApp
             }
             else
             {
-                int MinValue = 0;
+                int SampleCount = 0;
                 int MinValueR = 0;
                 int MinValueG = 0;
                 int MinValueB = 0;
@@ -138,7 +138,7 @@ namespace ThemedTestApp
                 {
                     for (int x = 0; x < levelWidth; x++)
                     {
-                        MinValue = 0;
+                        SampleCount = 0;
                         MinValueR = 0;
                         MinValueG = 0;
                         MinValueB = 0;
@@ -178,10 +178,10 @@ namespace ThemedTestApp
                                 
                                 // Pixels are stored in B, G, R byte order, so red sits at +2 and
                                 // blue at +0.
-                                arrayR[MinValue] = *(dPtr + 2);
-                                arrayG[MinValue] = *(dPtr + 1);
-                                arrayB[MinValue] = *(dPtr + 0);
-                                MinValue++;
+                                arrayR[SampleCount] = *(dPtr + 2);
+                                arrayG[SampleCount] = *(dPtr + 1);
+                                arrayB[SampleCount] = *(dPtr + 0);
+                                SampleCount++;
                                 j++;
                             }
                             i++;
@@ -191,7 +191,7 @@ namespace ThemedTestApp
                         MinValueR = arrayR[0];
                         MinValueG = arrayG[0];
                         MinValueB = arrayB[0];
-                        for (int i1 = 1; i1 < MinValue; i1++)
+                        for (int i1 = 1; i1 < SampleCount; i1++)
                         {
                             // Each channel is ANDed independently. No bits are shared across
                             // channels.

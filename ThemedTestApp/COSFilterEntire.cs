@@ -63,7 +63,7 @@ namespace ThemedTestApp
             Combine[] CombinationsG = new Combine[PossibleCombination];
             Combine[] CombinationsB = new Combine[PossibleCombination];
 
-            int MinValue = 0;
+            int SampleCount = 0;
             int MinValueR = 0;
             int MinValueG = 0;
             int MinValueB = 0;
@@ -75,7 +75,7 @@ namespace ThemedTestApp
             {
                 for (int x = 0; x < levelWidth; x++)
                 {
-                    MinValue = 0;
+                    SampleCount = 0;
                     MinValueR = 0;
                     MinValueG = 0;
                     MinValueB = 0;
@@ -86,7 +86,7 @@ namespace ThemedTestApp
 
                     #region Power = 3x3
                     // Gathers the in-image neighbours in row-major order, as in the AND filter.
-                    // MinValue ends as the count of samples actually written this pixel.
+                    // SampleCount ends as the count of samples actually written this pixel.
                     int i = 0;
                     while (i < Power)
                     {
@@ -119,10 +119,10 @@ namespace ThemedTestApp
                             }
 
                             // Byte order in a 24 bpp pixel is B, G, R, so red is read at +2.
-                            arrayR[MinValue] = *(dPtr + 2);
-                            arrayG[MinValue] = *(dPtr + 1);
-                            arrayB[MinValue] = *(dPtr + 0);
-                            MinValue++;
+                            arrayR[SampleCount] = *(dPtr + 2);
+                            arrayG[SampleCount] = *(dPtr + 1);
+                            arrayB[SampleCount] = *(dPtr + 0);
+                            SampleCount++;
                             j++;
                         }
                         i++;
