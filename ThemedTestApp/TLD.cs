@@ -63,10 +63,9 @@ namespace ThemedTestApp
         public double[] directionality()
         {
             double[] dir = new double[128];
-            double tmpre = 3.0f;
             // phi is 0.2 rad, so the range from 0 to π splits into 16 direction classes (0 to 15),
             // and 16 × 8 = 128 bins.
-            double phi = tmpre/15.0;
+            double phi = 3.0/15.0;
             double deltaV=0.0f,deltaH= 0.0f;
             int quantPhi=-1;
             // The border rows and columns are skipped because the 3×3 kernels read one pixel on
@@ -144,8 +143,8 @@ namespace ThemedTestApp
             Size s = new Size();
             // The output is always 64×64 whatever the source shape, so the aspect ratio is not
             // kept.
-            s.Width = 64;
-            s.Height = 64;
+            s.Width = MAX_IMG_HEIGHT;
+            s.Height = MAX_IMG_HEIGHT;
             Bitmap result = new Bitmap(b,s);
             return result;
         }
@@ -153,22 +152,21 @@ namespace ThemedTestApp
         //main workflow
         public void extract(Bitmap image)
         {
-            // Stretching and equalisation act on the full-size image before it is resized.
-            CStreach pStrench = new CStreach();
+            // Stretching and the OR filter act on the full-size image before it is resized.
+            CStreach pStretch = new CStreach();
             // The caller's image is kept; each copy made below is disposed once the next is made.
-            image = pStrench.Apply(image);
-            CLMFEOR pEqual = new CLMFEOR(3);
-            using (Bitmap stretched = image) { image = pEqual.Apply(stretched); }
+            image = pStretch.Apply(image);
+            CLMFEOR pOr = new CLMFEOR(3);
+            using (Bitmap stretched = image) { image = pOr.Apply(stretched); }
             histogram = new double[128];
 
-            using (Bitmap equalised = image) { image = ResizeBitmap(equalised, MAX_IMG_HEIGHT, MAX_IMG_HEIGHT); }
+            using (Bitmap filtered = image) { image = ResizeBitmap(filtered, MAX_IMG_HEIGHT, MAX_IMG_HEIGHT); }
 
             this.imgWidth = image.Width;
             this.imgHeight = image.Height;
 
             double[] dir;
 
-            int[] Array = new int[3];
             this.grayScales = new int[imgWidth,imgHeight];
             PixelFormat pxf = (image.PixelFormat == PixelFormat.Format8bppIndexed) ? PixelFormat.Format8bppIndexed :PixelFormat.Format24bppRgb; 
             
