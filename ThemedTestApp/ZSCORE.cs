@@ -59,7 +59,7 @@ namespace ThemedTestApp
             var Dev2 = new double[6];
             var Std = new double[6];
             var Mod = new double[6];
-            double ZSCORE3 = 0;
+            double ZScore = 0;
 
             // Sums the first OverallImages deviations of each list. These totals are the threshold
             // for the histogram walk and the numerator of the mean.
@@ -215,9 +215,9 @@ namespace ThemedTestApp
                 Mod[5] = (ResultsF[i].Deviation - Median1[5]) / Std[5];
                 // Lists are weighted equally, so any list with a larger spread of z-scores has
                 // more influence on the ranking.
-                ZSCORE3 = Mod[0] + Mod[1] + Mod[2] + Mod[3] + Mod[4] + Mod[5];
+                ZScore = Mod[0] + Mod[1] + Mod[2] + Mod[3] + Mod[4] + Mod[5];
                 // The name is taken from list A and relies on the Filename alignment above.
-                this.ReturnList.Add(new RetrievalResults(ZSCORE3, ResultsA[i].Filename)); // add calced deviation to List
+                this.ReturnList.Add(new RetrievalResults(ZScore, ResultsA[i].Filename)); // add calced deviation to List
             }
         }
 
@@ -244,7 +244,7 @@ namespace ThemedTestApp
             var Dev2 = new double[3];
             var Std = new double[3];
             var Mod = new double[3];
-            double ZSCORE3 = 0;
+            double ZScore = 0;
 
             for (var i = 0; i < OverallImages; i++)
             {
@@ -338,8 +338,8 @@ namespace ThemedTestApp
                 Mod[0] = (ResultsA[i].Deviation - Median1[0]) / Std[0];
                 Mod[1] = (ResultsB[i].Deviation - Median1[1]) / Std[1];
                 Mod[2] = (ResultsC[i].Deviation - Median1[2]) / Std[2];
-                ZSCORE3 = Mod[0] + Mod[1] + Mod[2];
-                this.ReturnList.Add(new RetrievalResults(ZSCORE3, ResultsA[i].Filename)); // add calced deviation to List
+                ZScore = Mod[0] + Mod[1] + Mod[2];
+                this.ReturnList.Add(new RetrievalResults(ZScore, ResultsA[i].Filename)); // add calced deviation to List
             }
         }
 
@@ -362,7 +362,7 @@ namespace ThemedTestApp
             var Dev2 = new double[2];
             var Std = new double[2];
             var Mod = new double[2];
-            double ZSCORE3 = 0;
+            double ZScore = 0;
 
             for (var i = 0; i < OverallImages; i++)
             {
@@ -440,8 +440,8 @@ namespace ThemedTestApp
             {
                 Mod[0] = (ResultsA[i].Deviation - Median1[0]) / Std[0];
                 Mod[1] = (ResultsB[i].Deviation - Median1[1]) / Std[1];
-                ZSCORE3 = Mod[0] + Mod[1];
-                this.ReturnList.Add(new RetrievalResults(ZSCORE3, ResultsA[i].Filename)); // add calced deviation to List
+                ZScore = Mod[0] + Mod[1];
+                this.ReturnList.Add(new RetrievalResults(ZScore, ResultsA[i].Filename)); // add calced deviation to List
             }
         }
     }
