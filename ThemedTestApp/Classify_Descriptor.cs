@@ -295,8 +295,8 @@ namespace ThemedTestApp
             int Index = 0;
             for (int i = 0; i < SizeD; i++)
             {
-                Current[0] = (float)Descriptors[i].KeyPoint.Point.X;
-                Current[1] = (float)Descriptors[i].KeyPoint.Point.Y;
+                Current[0] = Descriptors[i].KeyPoint.Point.X;
+                Current[1] = Descriptors[i].KeyPoint.Point.Y;
                 IND = Assigned[i];
                 Index = 0;
                 Center[0] = AverageX[IND];
@@ -419,17 +419,16 @@ namespace ThemedTestApp
         /// </summary>
         public double[] ColorVisualWordsExtraction(Bitmap Image, ImageFeature[] Descriptors, double[][] ClusterCenters, int XXX, double[] SoftWeights)
         {
-            Bitmap Img = Image;
             Fuzzy10Bin Fuzz = new Fuzzy10Bin(false);
             Fuzzy24Bin Fuzz24 = new Fuzzy24Bin(false);
 
-            RGB2HSV RRR = new RGB2HSV();
+            RGB2HSV HSVConverter = new RGB2HSV();
             int[] HSV = new int[3];
             double[] Hue = new double[10];
             double[] Hue24 = new double[24];
             // The bitmap is read as 24bpp with bytes in B, G, R order, which is why offsets 2, 1
             // and 0 give red, green and blue.
-            BitmapData bitmapData = Img.LockBits(new Rectangle(0, 0, Img.Width, Img.Height), ImageLockMode.ReadWrite, PixelFormat.Format24bppRgb);
+            BitmapData bitmapData = Image.LockBits(new Rectangle(0, 0, Image.Width, Image.Height), ImageLockMode.ReadWrite, PixelFormat.Format24bppRgb);
             int[,] R_Val = new int[bitmapData.Height, bitmapData.Width];
             int[,] G_Val = new int[bitmapData.Height, bitmapData.Width];
             int[,] B_Val = new int[bitmapData.Height, bitmapData.Width];
@@ -446,10 +445,6 @@ namespace ThemedTestApp
                 {
                     for (int x = 0; x < bitmapData.Width; ++x)
                     {
-                        int R = *(imagePointer1 + 2);
-                        int G = *(imagePointer1 + 1);
-                        int B = *(imagePointer1 + 0);
-
                         R_Val[y, x] = *(imagePointer1 + 2);
                         G_Val[y, x] = *(imagePointer1 + 1);
                         B_Val[y, x] = *(imagePointer1 + 0);
@@ -461,7 +456,7 @@ namespace ThemedTestApp
 
             // The pixels are already copied into managed arrays, so the bitmap can be unlocked
             // before any descriptor is processed.
-            Img.UnlockBits(bitmapData); 
+            Image.UnlockBits(bitmapData); 
 
             C_SURF_Parameters SURF_Paramers = new C_SURF_Parameters();
 
@@ -529,18 +524,15 @@ namespace ThemedTestApp
 
                 // Keypoint coordinates are truncated to whole pixels and used as [row, column]
                 // into the arrays read above. They must lie inside the image.
-                int[] HSV1 = RRR.ApplyFilter(R_Val[(int)Descriptors[i].KeyPoint.Point.Y, (int)Descriptors[i].KeyPoint.Point.X],
+                HSV = HSVConverter.ApplyFilter(R_Val[(int)Descriptors[i].KeyPoint.Point.Y, (int)Descriptors[i].KeyPoint.Point.X],
                     G_Val[(int)Descriptors[i].KeyPoint.Point.Y, (int)Descriptors[i].KeyPoint.Point.X],
                     B_Val[(int)Descriptors[i].KeyPoint.Point.Y, (int)Descriptors[i].KeyPoint.Point.X]);
-                HSV = HSV1;
-                double[] Hue1 = Fuzz.ApplyFilter(HSV[0],
+                Hue = Fuzz.ApplyFilter(HSV[0],
                                                  HSV[1],
                                                 HSV[2], 2);
-                Hue = Hue1;
-                double[] Hue240 = Fuzz24.ApplyFilter(HSV[0],
+                Hue24 = Fuzz24.ApplyFilter(HSV[0],
                                                 HSV[1],
                                                 HSV[2], Hue, 2);
-                Hue24 = Hue240;
 
                 for (int m = 0; m < 24; m++)
                 {
