@@ -41,7 +41,7 @@ namespace ThemedTestApp
             {
                 // Only img sources containing "/images?" are kept. They are host-relative, so the
                 // host is prefixed below.
-                if ((m.Groups[1].Value.ToString().IndexOf("/images?") != -1)) { 
+                if ((m.Groups[1].Value.IndexOf("/images?") != -1)) { 
                     //CONVERT FOUND PATH
                     string str = "http://images.google.com" + m.Groups[1].Value;
                     // ADD URL to the GLOBAL list
@@ -66,8 +66,7 @@ namespace ThemedTestApp
         public static string ConvertToHighResGoogleUrl(string url) { 
             // Drops the first 53 characters, so a url shorter than 53 characters throws
             // ArgumentOutOfRangeException.
-            string ss =  ("http://" +url.Substring(53));
-            return ss;
+            return "http://" + url.Substring(53);
 
         }
 

@@ -51,8 +51,6 @@ namespace Encryption
             int t2 = bitmapData.Height - 2;
             int w1 = w - 1;
             int w2 = w - 2;
-            // t3 is never read.
-            int t3 = bitmapData.Width - 3;
 
             // This handles the interior only, with rows 1..t2 and columns 1..w2. The outer ring is
             // filled by the wrap-around blocks that follow, so every cell of the w x t output is
