@@ -100,8 +100,7 @@ namespace TSRD
       // set, and the other array stays null.
       if (UseBSP || UseTSP)
       {
-        DCTShapes TBDCT = new DCTShapes();
-        TBDCT = Compute_TBSF();
+        DCTShapes TBDCT = Compute_TBSF();
         if (UseTSP)
         {
           for (int i = 0; i < TBDCT.TopShape.Length; i++)
@@ -159,11 +158,11 @@ namespace TSRD
 
       int stride = bmData.Stride;
       System.IntPtr Scan0 = bmData.Scan0;
-      // b, r, t and l count blank columns or rows to strip from the left, right, top and bottom.
+      // l, r, t and b count blank columns or rows to strip from the left, right, top and bottom.
       // They stay 0 when no black pixel is found within half the image, so an all-white image is
       // kept whole.
-      int w, h, hw, hh, t, b, l, r, i, j, rm, padd;
-      bool flag1, flag2;
+      int w, h, hw, hh, t, l, b, r, i, j, rm, padd;
+      bool foundStart, foundEnd;
 
       byte* p = (byte*)(void*)Scan0;
       byte* pt = (byte*)(void*)Scan0;
@@ -174,59 +173,59 @@ namespace TSRD
       hw = w / 2 + 1; hh = h / 2 + 1;
 
       //Initialise 
-      t = 0; l = 0;
-      b = 0; r = 0;
-      flag1 = false; flag2 = false;
+      t = 0; b = 0;
+      l = 0; r = 0;
+      foundStart = false; foundEnd = false;
 
       // Scans columns from the left edge and, through the mirrored offset, from the right edge at
       // the same time. Each search stops at the first column holding black. Example: for width 100
-      // with ink first at column 5 from the left and column 3 from the right, b = 5 and r = 3,
+      // with ink first at column 5 from the left and column 3 from the right, l = 5 and r = 3,
       // giving a new width of 92.
-      for (i = 0; i < hw && (!flag1 || !flag2); i++)
+      for (i = 0; i < hw && (!foundStart || !foundEnd); i++)
       {
-        for (j = 0; j < h && (!flag1 || !flag2); j++)
+        for (j = 0; j < h && (!foundStart || !foundEnd); j++)
         {
           if (p[(j) * stride + (3 * (i))] == 0 && p[(j) * stride + (3 * (i)) + 1] == 0 &&
-            p[(j) * stride + (3 * (i)) + 2] == 0 && !flag1)
+            p[(j) * stride + (3 * (i)) + 2] == 0 && !foundStart)
           {
-            b = i;
-            flag1 = true;
+            l = i;
+            foundStart = true;
           }
           // The offset (h-1)*stride + (w-1)*3 - j*stride - 3*i addresses row h-1-j, column w-1-i,
           // so i counts columns inward from the right edge.
           if (p[((h - 1) * stride + (((w - 1) * 3) - ((j) * stride) - (3 * (i))))] == 0 &&
             p[((h - 1) * stride + (((w - 1) * 3) - ((j) * stride) - (3 * (i)))) + 1] == 0 &&
-            p[((h - 1) * stride + (((w - 1) * 3) - ((j) * stride) - (3 * (i)))) + 2] == 0 && !flag2)
+            p[((h - 1) * stride + (((w - 1) * 3) - ((j) * stride) - (3 * (i)))) + 2] == 0 && !foundEnd)
           {
             r = i;
-            flag2 = true;
+            foundEnd = true;
           }
         }
       }
-      flag1 = false; flag2 = false;
-      // The same search over rows: t counts blank rows from the top and l counts blank rows from
+      foundStart = false; foundEnd = false;
+      // The same search over rows: t counts blank rows from the top and b counts blank rows from
       // the bottom.
-      for (j = 0; j < hh && (!flag1 || !flag2); j++)
+      for (j = 0; j < hh && (!foundStart || !foundEnd); j++)
       {
-        for (i = 0; i < w && (!flag1 || !flag2); i++)
+        for (i = 0; i < w && (!foundStart || !foundEnd); i++)
         {
           if (p[(j) * stride + (3 * (i))] == 0 && p[(j) * stride + (3 * (i)) + 1] == 0 &&
-              p[(j) * stride + (3 * (i)) + 2] == 0 && !flag1)
+              p[(j) * stride + (3 * (i)) + 2] == 0 && !foundStart)
           {
             t = j;
-            flag1 = true;
+            foundStart = true;
           }
           if (p[((h - 1) * stride + (((w - 1) * 3) - ((j) * stride) - (3 * (i))))] == 0 &&
               p[((h - 1) * stride + (((w - 1) * 3) - ((j) * stride) - (3 * (i)))) + 1] == 0 &&
-              p[((h - 1) * stride + (((w - 1) * 3) - ((j) * stride) - (3 * (i)))) + 2] == 0 && !flag2)
+              p[((h - 1) * stride + (((w - 1) * 3) - ((j) * stride) - (3 * (i)))) + 2] == 0 && !foundEnd)
           {
-            l = j;
-            flag2 = true;
+            b = j;
+            foundEnd = true;
           }
         }
       }
 
-      newbitmap = new Bitmap(w - b - r, h - t - l, PixelFormat.Format24bppRgb);
+      newbitmap = new Bitmap(w - l - r, h - t - b, PixelFormat.Format24bppRgb);
       newbmData = newbitmap.LockBits(new Rectangle(0, 0, newbitmap.Width, newbitmap.Height), ImageLockMode.ReadWrite, PixelFormat.Format24bppRgb);
       padd = newbmData.Stride;
       System.IntPtr newScan0 = newbmData.Scan0;
@@ -239,9 +238,9 @@ namespace TSRD
       {
         for (i = 0; i < newbitmap.Width; ++i)
         {
-          np[0] = pt[3 * (i + b) + stride * (j + t)];
-          np[1] = pt[3 * (i + b) + stride * (j + t) + 1];
-          np[2] = pt[3 * (i + b) + stride * (j + t) + 2];
+          np[0] = pt[3 * (i + l) + stride * (j + t)];
+          np[1] = pt[3 * (i + l) + stride * (j + t) + 1];
+          np[2] = pt[3 * (i + l) + stride * (j + t) + 2];
           np += 3;
         }
         np += rm;
@@ -848,19 +847,19 @@ namespace TSRD
       int i;
       int MaxHor = int.MinValue;
       int BoxCutHeight;
-      int[] Verti = Mean5x1(GetHorizontalProjection());
+      int[] Hori = Mean5x1(GetHorizontalProjection());
 
       for (i = 0; i < height; i++)
       {
-        if (MaxHor < Verti[i])
-          MaxHor = Verti[i];
+        if (MaxHor < Hori[i])
+          MaxHor = Hori[i];
       }
       BoxCutHeight = (int)Math.Round(2 * (double)MaxHor / 3);
       // This mirrors Compute_UGIF from the bottom: it finds the last row reaching two thirds of
       // the peak, then walks down until the count stops falling.
       for (i = (height - 1); i >= 0; i--)
       {
-        if (Verti[i] >= BoxCutHeight)
+        if (Hori[i] >= BoxCutHeight)
         {
           CentroidBand = i;
           break;
@@ -869,7 +868,7 @@ namespace TSRD
       int S = CentroidBand;
       for (i = CentroidBand; i < height - 1; i++)
       {
-        if (Verti[i + 1] - Verti[i] >= 0)
+        if (Hori[i + 1] - Hori[i] >= 0)
         {
           CentroidBand = i;
           break;
