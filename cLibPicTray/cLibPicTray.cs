@@ -21,7 +21,7 @@ namespace cLibPicTray
                     //      public udtPicBoxTrayElement[] udrPicBoxTrayElements
                     //      public double dblCurrentAngle;
                     //      private double dblTurnAngleStep;
-                    //      private enuTurning turningAngle;
+                    //      private enuTurning turningDirection;
                     //      private double dblCircleRadius;
                     //      private double dblMinSizeFraction;
                     //      private double dblCircleRadiusFactor;
@@ -86,7 +86,7 @@ namespace cLibPicTray
         // visualization
         public double dblCurrentAngle;
         private double dblTurnAngleStep;
-        private enuTurning turningAngle;
+        private enuTurning turningDirection;
         private double dblCircleRadius;
         private double dblMinSizeFraction = 0.5;
         private double dblCircleRadiusFactor;
@@ -124,7 +124,7 @@ namespace cLibPicTray
             resetStandardParameters();
             // The tray starts null rather than empty, and callers test for null.
             udrPicBoxTrayElements = null;
-            turningAngle = enuTurning.notTurning;
+            turningDirection = enuTurning.notTurning;
             // The initial call computes pixel sizes for the panel's starting size. With no
             // pictures yet, repositionTray returns early.
             handle_SizeChange();
@@ -295,11 +295,11 @@ namespace cLibPicTray
                 // selection can be right to location, left to location (edge cases)
                 if (udrPicBoxTrayElements[intSelected].trayLoc.x > 0)
                 {
-                    turningAngle = enuTurning.Clockwise;
+                    turningDirection = enuTurning.Clockwise;
                 }
                 else
                 {
-                    turningAngle = enuTurning.CounterClockwise;
+                    turningDirection = enuTurning.CounterClockwise;
                 }
                 tmrRotate.Enabled = true;
             }
@@ -307,9 +307,9 @@ namespace cLibPicTray
         
         void tmrRotate_Tick(object sender, EventArgs e)
         {
-            // turningAngle is -1, 0 or +1, so the step is signed by direction. With notTurning the
+            // turningDirection is -1, 0 or +1, so the step is signed by direction. With notTurning the
             // angle does not change, but the tray is still repositioned.
-            this.dblCurrentAngle += (int)turningAngle * dblTurnAngleStep;
+            this.dblCurrentAngle += (int)turningDirection * dblTurnAngleStep;
             // This keeps dblCurrentAngle within [0, 2*PI]. A single correction is enough only
             // while one step is smaller than 2*PI.
             if (dblCurrentAngle < 0){dblCurrentAngle += 2*Math.PI;}
@@ -349,7 +349,7 @@ namespace cLibPicTray
         
         public void setRotatingDirection(enuTurning turningDirection)
         {
-            this.turningAngle = turningDirection;
+            this.turningDirection = turningDirection;
             if (turningDirection == enuTurning.notTurning)
             {
                 this.tmrRotate.Enabled = false;
@@ -689,7 +689,7 @@ namespace cLibPicTray
 
             udrPicBoxTrayElements = null;
 
-            turningAngle = enuTurning.notTurning;
+            turningDirection = enuTurning.notTurning;
         }
 
         //
