@@ -902,12 +902,12 @@ namespace ThemedTestApp
 
             for (i = 0; i < 256; i++)
             {
-                CenterPoints.Add((double)i, ExpR[i]);
-                CenterPoints1.Add((double)i, ExpG[i]);
-                CenterPoints2.Add((double)i, ExpB[i]);
-                CenterPoints3.Add((double)i, ExpR1[i]);
-                CenterPoints4.Add((double)i, ExpG1[i]);
-                CenterPoints5.Add((double)i, ExpB1[i]);
+                CenterPoints.Add(i, ExpR[i]);
+                CenterPoints1.Add(i, ExpG[i]);
+                CenterPoints2.Add(i, ExpB[i]);
+                CenterPoints3.Add(i, ExpR1[i]);
+                CenterPoints4.Add(i, ExpG1[i]);
+                CenterPoints5.Add(i, ExpB1[i]);
 
 
 
@@ -979,16 +979,12 @@ namespace ThemedTestApp
                 {
                     // GDI+ keeps the source file open for as long as this Bitmap lives, and it
                     // becomes pictureBox1's image.
-                    Test = new System.Drawing.Bitmap(openFileDialog1.FileName.ToString());
+                    Test = new System.Drawing.Bitmap(openFileDialog1.FileName);
 
                     int i, j, k, N, blkSz, h, v, a, b, d, margin, f, r, g, p, l, m, stR, stG, stB, cnt1R, buf1R,
                     buf2R, cnt1G, buf1G, buf2G, cnt1B, buf1B, buf2B, sumR, sumG, sumB, rowR, rowG, rowB, avgR, avgG, avgB;
 
                     double y, d1, d2, d3;
-
-                    System.Drawing.Imaging.PixelFormat tmp = new System.Drawing.Imaging.PixelFormat();
-
-                    tmp = System.Drawing.Imaging.PixelFormat.Format24bppRgb;
 
                     R = new byte[Test.Height, Test.Width];
                     G = new byte[Test.Height, Test.Width];
@@ -999,7 +995,7 @@ namespace ThemedTestApp
                     // G, R at offsets 0, 1 and 2.
                     System.Drawing.Imaging.BitmapData Datai = Test.LockBits(
                                new System.Drawing.Rectangle(0, 0, Test.Width, Test.Height),
-                               System.Drawing.Imaging.ImageLockMode.ReadWrite, tmp);
+                               System.Drawing.Imaging.ImageLockMode.ReadWrite, System.Drawing.Imaging.PixelFormat.Format24bppRgb);
 
                     imsize_y = Datai.Height;
                     imsize_x = Datai.Width;
@@ -1104,11 +1100,11 @@ namespace ThemedTestApp
                     // Means and deviations here use the full pixel count, 1 for a 1x1 image, so
                     // the division is never by zero.
                     d = Test.Height * Test.Width;
-                    meanR /= (double)(d);
+                    meanR /= d;
 
-                    meanG /= (double)(d);
+                    meanG /= d;
 
-                    meanB /= (double)(d);
+                    meanB /= d;
 
                     cnt1R = 0; cnt1G = 0; cnt1B = 0;
 
@@ -1281,9 +1277,9 @@ namespace ThemedTestApp
 
                     for (i = 0; i < 256; i++)
                     {
-                        CenterPoints.Add((double)i, ExpR[i]);
-                        CenterPoints1.Add((double)i, ExpG[i]);
-                        CenterPoints2.Add((double)i, ExpB[i]);
+                        CenterPoints.Add(i, ExpR[i]);
+                        CenterPoints1.Add(i, ExpG[i]);
+                        CenterPoints2.Add(i, ExpB[i]);
 
 
                         ExpR[i] = 0;
@@ -1542,9 +1538,9 @@ namespace ThemedTestApp
                         sdB += k * ExpB[i];
                         cnt1B += (int)ExpB[i];
 
-                        CenterPointsS.Add((double)i, ExpR[i]);
-                        CenterPointsS1.Add((double)i, ExpG[i]);
-                        CenterPointsS2.Add((double)i, ExpB[i]);
+                        CenterPointsS.Add(i, ExpR[i]);
+                        CenterPointsS1.Add(i, ExpG[i]);
+                        CenterPointsS2.Add(i, ExpB[i]);
                     }
                     sdR /= g; sdG /= g; sdB /= g;
                     sdR = System.Math.Sqrt(sdR);
