@@ -195,7 +195,7 @@ namespace ThemedTestApp
             Size = Convert.ToInt32(Lines1[0].InnerText);
             double[][] CodeBook = new double[Size][];
             String Values = "";
-            int j = 0; int k = 0;
+            int j = 0;
             for (int i = 0; i < Size; i++)
             {
 
@@ -394,7 +394,7 @@ namespace ThemedTestApp
             if (Lines[0].InnerText == "SIFT") SizeOfDescriptor = 128;
             double[][] CodeBook = new double[Size][];
             String Values = "";
-            int j = 0; int k = 0;
+            int j = 0;
             for (int i = 0; i < Size; i++)
             {
 
@@ -480,10 +480,8 @@ namespace ThemedTestApp
             double[] Sensitivity = new double[ClusterCenters.Length];
 
             double DistanceSum = 0;
-            int Indx = 0;
             for (int i = 0; i < SizeD; i++)
             {
-                Indx = 0;
                 ReturnList.Clear(); DistanceSum = 0;
                 for (int j = 0; j < ClusterCenters.Length; j++)
                 {
@@ -563,7 +561,6 @@ namespace ThemedTestApp
             List<VisualWords_Details> ReturnList = new List<VisualWords_Details>();
             double[] Sensitivity = new double[ClusterCenters.Length];
             double DistanceSum = 0;
-            double NormalizedDistanceSum = 0;
             /// <summary>
             /// For each Descriptor we apply the Soft-Weighting based on all distances
             /// calculated to available clusters
@@ -572,8 +569,6 @@ namespace ThemedTestApp
             {
                 DistanceSum = 0;
                 ReturnList.Clear();
-                NormalizedDistanceSum = 0;
-                int Indx = 0;
                 for (int j = 0; j < SizeOfGroup; j++)
                 {
                     double Dist = 0;
